@@ -1,0 +1,40 @@
+/// <summary>
+/// There are no explicit values, so each member's number is its position. Inserting or removing a
+/// member renumbers every later member.
+/// </summary>
+public enum DodgeEventType {
+    StartGame,
+    EndGame,
+    GrabbedCoin,
+    NearDeathExperience,
+    TraveledDistance,
+    ExitGameToMainMenu,
+    MergedCharacter,
+    WonMission,
+    FrozeBomb,
+    GrabbedPowerup,
+    GrabbedShieldPowerup,
+    GrabbedFreezePowerup,
+    GrabbedCoinPowerup,
+    GrabbedTreePowerup,
+    GrabbedTreeRegularPowerup,
+    GrabbedTreeSolidPowerup,
+    GrabbedBoostPowerup,
+    GrabbedCubezillaPowerup,
+    Teleported,
+    PushedByBorder,
+    CubezillaDestroyedBlock,
+    PurchasedShield,
+    PlayerDeath,
+    PlayerChangedPosition,
+    ChallengesRefreshed,
+    LanguageChanged,
+    MergedFourSame,
+    ReceivedNewPelratra,
+    ChallengeCompleted,
+    GameContinued,
+    WonMissionParam,
+    ActivatedShield,
+    MultiplierIncreased,
+    SingedByExplosions
+}

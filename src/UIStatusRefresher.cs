@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIStatusRefresher : MonoBehaviour 
+{
+	public virtual void RefreshStatus () 
+	{	
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// These can share one name because each has a different generic arity, from zero up to three
+/// arguments.
+/// </summary>
+public delegate void Callback();
+public delegate void Callback<T>(T arg1);
+public delegate void Callback<T,U>(T arg1,U arg2);
+public delegate void Callback<T,U,V>(T arg1,U arg2,V arg3);
