@@ -646,7 +646,7 @@ public class BombScript : SingleCellElement
     {
         // While frozen, the bomb keeps the environment texture set by FreezeBomb instead of
         // switching to the coin look.
-        if (pType == PowerupType.Coins && !_isFrozen)
+        if (pType == PowerupType.CoinPowerup && !_isFrozen)
         {
             RefreshBombLooks(pIsActive);
         }

@@ -96,13 +96,13 @@ public class CharacterLoader : MonoBehaviour
         LoadLayout(pCameraLayout);
     }
 
-    public void LoadCharacterAsync(string pCharacterId, CameraLayout pCameraLayout, Action<bool> pCallback, FaceType pFace = FaceType.Default)
+    public void LoadCharacterAsync(string pCharacterId, CameraLayout pCameraLayout, Action<bool> pCallback = null, FaceType pFace = FaceType.Default)
     {
         _onCharacterLoaded = pCallback;
         LoadCharacterAsync(CharactersDataSet.Instance.GetCharacter(pCharacterId), pCameraLayout, pCallback, pFace);
     }
 
-    public void LoadCharacterAsync(CharacterData pData, CameraLayout pCameraLayout, Action<bool> pCallback, FaceType pFace = FaceType.Default)
+    public void LoadCharacterAsync(CharacterData pData, CameraLayout pCameraLayout, Action<bool> pCallback = null, FaceType pFace = FaceType.Default)
     {
         _onCharacterLoaded = pCallback;
         StopCoroutine("LoadCharacterAsyncCoroutine");

@@ -56,7 +56,7 @@ public class CharacterMenuState : MenuState
     {
         // The screen is found in the scene here, so LoadState must run before OnEnter or any
         // handler that casts _screen.
-        _screen = GameObject.FindObjectOfType<CharactersScreen>() as BaseScreen;
+        _screen = GameObject.FindObjectOfType<CharactersScreen>() as CubitosScreen;
         _treeGrid = ((CharactersScreen)_screen).TreeCharactersView;
         // Grid selections are routed through OnCharacterSelected, which either selects or adds to
         // the merge depending on screen state.

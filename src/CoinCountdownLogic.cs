@@ -166,7 +166,7 @@ public class CoinCountdownLogic : PowerUpCountdownLogic
 		FreezeCountdownLogic.Instance.ForceStop();
 		VignetteScript.Instance.TurnVisible(_vignetteColor);
 		// resetIfTiming restarts the countdown when another pickup arrives during an active one.
-		_powerUpTimer.StartTiming(GetPower(pCharacterType), resetIfTiming: true, OnTimerFinished);
+		_powerUpTimer.StartTiming(GetPower(pCharacterType), timeOnce: true, OnTimerFinished);
 		// SetText reads this ratio, so it must be set before SetText runs.
 		_relationToMax = GetPower(pCharacterType) / GetMaxNormalPower();
 		SetText(pCharacterType);

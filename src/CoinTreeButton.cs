@@ -112,7 +112,7 @@ public class CoinTreeButton : MonoBehaviour
 		}
 
 		string[] conversation = new string[1] { finalString };
-		Characters.VisualCharacter.CharacterFidgets[] fidgets = new Characters.VisualCharacter.CharacterFidgets[1] { Characters.VisualCharacter.CharacterFidgets.RegularSpeaking };
+		Characters.VisualCharacter.CharacterFidgets[] fidgets = new Characters.VisualCharacter.CharacterFidgets[1] { Characters.VisualCharacter.CharacterFidgets.None };
 
 		TalkingPelratraPromptsScreen.Instance.ShowConversation(conversation, false, fidgets);
 	}

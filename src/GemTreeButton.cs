@@ -68,7 +68,7 @@ public class GemTreeButton : MonoBehaviour
 		finalString = string.Format(translated, translatedMultiple, BackendGameData.Instance.GetIntKey(_characterType, BackendGameData.Variables.COLLECTING_ALL_BONUS, 1).ToString(), type.ToString() );
 
 		string[] conversation = new string[1] { finalString };
-		Characters.VisualCharacter.CharacterFidgets[] fidgets = new Characters.VisualCharacter.CharacterFidgets[1] { Characters.VisualCharacter.CharacterFidgets.RegularSpeaking };
+		Characters.VisualCharacter.CharacterFidgets[] fidgets = new Characters.VisualCharacter.CharacterFidgets[1] { Characters.VisualCharacter.CharacterFidgets.None };
 
 		TalkingPelratraPromptsScreen.Instance.ShowConversation(conversation, false, fidgets);
 	}

@@ -56,7 +56,7 @@ public class HintComponent : MonoBehaviour
     /// Deactivates the object hinting.
     /// </summary>
     /// <param name="pObject">The p object.</param>
-    public static void DeactivateObjectHinting(GameObject pObject)
+    public static void DeactivateObjectHinting(GameObject pObject = null)
     {
         // The object passed in is not used; the tutorial hint is hidden whatever object is given.
         TutorialController.Instance.Hide();

@@ -1675,7 +1675,7 @@ public class HitAreaScript : MonoBehaviour
             if (_closeOneTimer.IsTiming && !GameManager.Instance.CharacterDead && GameManager.Instance.Character.ShowCloseOne())
             {
                 GameManager.Instance.IncreaseCloseOnes(1);
-                Messenger.Broadcast<string>(DodgeEventType.NearDeathExperience);
+                Messenger.Broadcast(DodgeEventType.NearDeathExperience);
                 ScoreManager.Instance.AddScore(ScoreDataSet.ScoreType.CloseOne);
             }
 
@@ -1985,7 +1985,7 @@ public class HitAreaScript : MonoBehaviour
 #if !UNITY_3DS
             TextPopUp lPointsText = (TextPopUp)PoolManager.Instance.GetItem(PoolableObjectType.CubezillaTextPopUp);
             lPointsText.ActivateElement();
-            lPointsText.SetText("+" + pValue.ToString(), TextPopUp.TextType.Coin);
+            lPointsText.SetText("+" + pValue.ToString());
             lPointsText.transform.position = this.transform.position;
 
             PoolableObject lCoinEffect = PoolManager.Instance.GetItem(PoolableObjectType.CoinCollectedEffect);

@@ -22,7 +22,7 @@ public class HudController : MonoBehaviour {
 	/// Animated shows run the "In" transition, otherwise the "Reset" trigger snaps the container
 	/// back.
 	/// </summary>
-	public static void Show(bool pAnimated)
+	public static void Show(bool pAnimated = true)
 	{
 		if(_instance != null)
 		{

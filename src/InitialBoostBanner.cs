@@ -36,7 +36,7 @@ public class InitialBoostBanner : Banner
 	private string GetTitleText()
 	{
 		Characters.CharacterType characterType = GameData.currentGameData.SelectedCharacter.characterType;
-		if (characterType == Characters.CharacterType.Jester)
+		if (characterType == Characters.CharacterType.Base)
 		{
 			return LocalizationManager.Instance.GetTranslation("BASE_BOOST");
 		}

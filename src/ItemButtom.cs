@@ -74,7 +74,7 @@ public class ItemButtom : MonoBehaviour
 			OnItemPurchaseCompleted();
 
 		}	
-		else NotificationPopup.Instance.ShowPurchaseOrder(GetMessage(), InventoryController.GetNotificationTypeFromInventoryItem(_costType), _costType, _cost, OnItemPurchaseCompleted, source: _source);
+		else NotificationPopup.Instance.ShowPurchaseOrder(GetMessage(), InventoryController.GetNotificationTypeFromInventoryItem(_costType), _costType, _cost, OnItemPurchaseCompleted, null, _source);
     }
 		
     public virtual void OnItemPurchaseCompleted()

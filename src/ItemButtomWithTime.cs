@@ -23,7 +23,7 @@ public class ItemButtomWithTime : ItemButtom
             // Gems
             if (item.costType == InventoryItemType.Gems)
             {
-                lCost = (int)Mathf.Max(MIN_COST, _progressSource.Pending() * BackendGameData.Instance.GetIntKey(BackendGameData.Variables.GEMS_TIME_CONVERSION, 1));
+                lCost = (int)Mathf.Max(MIN_COST, (float)(_progressSource.Pending() * BackendGameData.Instance.GetIntKey(BackendGameData.Variables.GEMS_TIME_CONVERSION, 1)));
             }
             // Coins
             else

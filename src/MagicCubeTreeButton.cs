@@ -70,7 +70,7 @@ public class MagicCubeTreeButton : MonoBehaviour
 	void OnButtonClicked()
 	{
 		string finalString = string.Empty;
-		if (_characterType == Characters.CharacterType.None)
+		if (_characterType == Characters.CharacterType.Base)
 		{
 			string translated = LocalizationManager.Instance.GetTranslation(BASE_TYPE_STRING);
 			finalString = translated;
@@ -89,7 +89,7 @@ public class MagicCubeTreeButton : MonoBehaviour
 		}
 		
 		string[] conversation = new string[1] { finalString };
-		Characters.VisualCharacter.CharacterFidgets[] fidgets = new Characters.VisualCharacter.CharacterFidgets[1] { Characters.VisualCharacter.CharacterFidgets.RegularSpeaking };
+		Characters.VisualCharacter.CharacterFidgets[] fidgets = new Characters.VisualCharacter.CharacterFidgets[1] { Characters.VisualCharacter.CharacterFidgets.None };
 		
 		TalkingPelratraPromptsScreen.Instance.ShowConversation(conversation, false, fidgets);
 	}

@@ -307,7 +307,7 @@ public class MainCharacter : GameElement
             _visualCharacter.SetCloseOneFace();
             TextPopUp closeOne = (TextPopUp)PoolManager.Instance.GetItem(PoolableObjectType.TextPopUp);
             closeOne.ActivateElement();
-            closeOne.SetText(GetColouredLocalizedText("CLOSE_ONE", "cyan"), (int)TextPopUp.AnimationType.FloatAndDeactivate);
+            closeOne.SetText(GetColouredLocalizedText("CLOSE_ONE", "cyan"));
             closeOne.transform.position = _visualCharacter.transform.position + new Vector3(0, 2, 0);
             AudioManager.Instance.PlayAudio(GameData.currentGameData.SelectedCharacter.GetCloseOneSound());
 
@@ -332,7 +332,7 @@ public class MainCharacter : GameElement
         if (closeOne != null)
         {
             closeOne.ActivateElement();
-            closeOne.SetText(GetColouredLocalizedText("RISKY_MOVE", "cyan"), (int)TextPopUp.AnimationType.FloatAndDeactivate);
+            closeOne.SetText(GetColouredLocalizedText("RISKY_MOVE", "cyan"));
             closeOne.transform.position = _visualCharacter.transform.position + new Vector3(0, 2, 0);
         }
 
@@ -356,7 +356,7 @@ public class MainCharacter : GameElement
         if (closeOne != null)
         {
             closeOne.ActivateElement();
-            closeOne.SetText(GetColouredLocalizedText("GOOD_CATCH", "cyan"), (int)TextPopUp.AnimationType.FloatAndDeactivate);
+            closeOne.SetText(GetColouredLocalizedText("GOOD_CATCH", "cyan"));
             closeOne.transform.position = _visualCharacter.transform.position + new Vector3(0, 2, 0);
         }
 
@@ -557,7 +557,7 @@ public class MainCharacter : GameElement
         _visualCharacter.SetSingedFace();
         TextPopUp closeOne = (TextPopUp)PoolManager.Instance.GetItem(PoolableObjectType.TextPopUp);
         closeOne.ActivateElement();
-        closeOne.SetText(ColorText(string.Format(LocalizationManager.Instance.GetTranslation("SINGED"), pNumberSinges), "orange"), (int)TextPopUp.AnimationType.FloatAndDeactivate);
+        closeOne.SetText(ColorText(string.Format(LocalizationManager.Instance.GetTranslation("SINGED"), pNumberSinges), "orange"));
         closeOne.transform.position = _visualCharacter.transform.position + new Vector3(0, 2, 0);
         
         AudioManager.Instance.PlayAudio(GameData.currentGameData.SelectedCharacter.GetSignedSound());
@@ -965,7 +965,7 @@ public class MainCharacter : GameElement
         {
             if (!_characterDead && GameData.currentGameData.SelectedCharacter.randomAction)
             {
-                UniqueEffectsManager.Instance.ShowBanner(GameData.currentGameData.SelectedCharacter.randomActionBannerType);
+                UniqueEffectsManager.Instance.ShowBanner(GameData.currentGameData.SelectedCharacter.randomActionBannerType, null);
             }
         }
         else
@@ -1305,7 +1305,7 @@ public class MainCharacter : GameElement
             // DoubleSinge: 2 gives DoubleSinge, 3 the next entry, 4 the one after. Only counts
             // above 1 reach here, so the enum must keep those entries contiguous and in that
             // order.
-            ScoreDataSet.ScoreType scoreType = (ScoreDataSet.ScoreType)((int)ScoreDataSet.ScoreType.DoubleSinge + (numbOfSinged - 2));
+            ScoreDataSet.ScoreType scoreType = (ScoreDataSet.ScoreType)((int)ScoreDataSet.ScoreType.Singed2 + (numbOfSinged - 2));
             ScoreManager.Instance.AddScore(scoreType);
             ShowSinged(numbOfSinged);
         }

@@ -117,7 +117,7 @@ public class MainMenuState : MenuState
         if (GameData.currentGameData.ShowTutorial)
         {
             GameData.currentGameData.SquadSlots[0].AssignCharacter(Characters.CharactersMVP.CharacterFoundry.Character_Type.Base.ToString().ToLower());
-            LoadingController.Instance.LoadScene("InGame", null, replaceSquad: true);
+            LoadingController.Instance.LoadScene("InGame", null, pShowChallenges: true);
             
         }
         else

@@ -125,7 +125,7 @@ public class MenusController : PCFsm {
 	public void ChangeToMenus(string pGoToScreen)
 	{
         AudioManager.Instance.SetAudioPitchState(false);
-		LoadingController.Instance.LoadScene("Menus", OnMenusSceneLoaded, replaceSquad: false);
+		LoadingController.Instance.LoadScene("Menus", OnMenusSceneLoaded, pShowChallenges: false);
 		// GOTO_SCREEN is set after LoadScene is called. This only works if the load calls
 		// OnMenusSceneLoaded later rather than right away.
 		GOTO_SCREEN = pGoToScreen;

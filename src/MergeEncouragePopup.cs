@@ -95,8 +95,8 @@ public class MergeEncouragePopup : MonoBehaviour
     /// <param name="pDuplicateCharacterData"></param>
     public bool ShowPopup(CharacterData pDuplicateCharacterData)
     {
-        int numberOfCopies = Rays.GameData.currentGameData.GetNumberOfCards(pDuplicateCharacterData.id);
-        int totalOverflowCharacters = Rays.GameData.currentGameData.GetTotalOverFlowCharacters(pDuplicateCharacterData.characterType);
+        int numberOfCopies = GameData.currentGameData.GetNumberOfCards(pDuplicateCharacterData.id);
+        int totalOverflowCharacters = GameData.currentGameData.GetTotalOverFlowCharacters(pDuplicateCharacterData.characterType);
 
         // Needs at least two copies of this hero and at least four overflow heroes of its type.
         // For example, 2 copies with 3 overflow means no popup and a return of false.
@@ -127,14 +127,14 @@ public class MergeEncouragePopup : MonoBehaviour
         _pelratraListAmount[3] = -1;
 
         _lastCharShown = pDuplicateCharacterData.id;
-        List<string> characterViableUpgrade = Rays.GameData.currentGameData.GetOverFlowCharacters(pDuplicateCharacterData.characterType);
+        List<string> characterViableUpgrade = GameData.currentGameData.GetOverFlowCharacters(pDuplicateCharacterData.characterType);
 
         _mainCharacterLoader.LoadCharacterAsync(pDuplicateCharacterData, CharacterLoader.CameraLayout.MainMenu);
 
         // Slot 0 always holds the duplicated hero itself; slots 1 to 3 take other overflow heroes
         // in list order.
         _pelratraList[0] = pDuplicateCharacterData.id;
-        _pelratraListAmount[0] = Rays.GameData.currentGameData.GetNumberOfCards(_pelratraList[0]);
+        _pelratraListAmount[0] = GameData.currentGameData.GetNumberOfCards(_pelratraList[0]);
 
         // Each sprite is set to null because a null sprite marks an image slot as free for the
         // loop below.
@@ -156,26 +156,26 @@ public class MergeEncouragePopup : MonoBehaviour
                 if (_firstCharacterImage.sprite == null)
                 {
                     _pelratraList[1] = charViablerUpgrade;
-                    _pelratraListAmount[1] = Rays.GameData.currentGameData.GetNumberOfCards(_pelratraList[1]);
+                    _pelratraListAmount[1] = GameData.currentGameData.GetNumberOfCards(_pelratraList[1]);
                     _firstCharacterImage.sprite = charData.menuSprite;
                     _firstCharacterImage.gameObject.SetActive(true);
-                    _firstCharacterNumber.text = "x" + Rays.GameData.currentGameData.GetNumberOfCards(charViablerUpgrade);
+                    _firstCharacterNumber.text = "x" + GameData.currentGameData.GetNumberOfCards(charViablerUpgrade);
                 }
                 else if (_secondCharacterImage.sprite == null)
                 {
                     _pelratraList[2] = charViablerUpgrade;
-                    _pelratraListAmount[2] = Rays.GameData.currentGameData.GetNumberOfCards(_pelratraList[2]);
+                    _pelratraListAmount[2] = GameData.currentGameData.GetNumberOfCards(_pelratraList[2]);
                     _secondCharacterImage.sprite = charData.menuSprite;
                     _secondCharacterImage.gameObject.SetActive(true);
-                    _secondCharacterNumber.text = "x" + Rays.GameData.currentGameData.GetNumberOfCards(charViablerUpgrade);
+                    _secondCharacterNumber.text = "x" + GameData.currentGameData.GetNumberOfCards(charViablerUpgrade);
                 }
                 else if (_thirdCharacterImage.sprite == null)
                 {
                     _pelratraList[3] = charViablerUpgrade;
-                    _pelratraListAmount[3] = Rays.GameData.currentGameData.GetNumberOfCards(_pelratraList[3]);
+                    _pelratraListAmount[3] = GameData.currentGameData.GetNumberOfCards(_pelratraList[3]);
                     _thirdCharacterImage.sprite = charData.menuSprite;
                     _thirdCharacterImage.gameObject.SetActive(true);
-                    _thirdCharacterNumber.text = "x" + Rays.GameData.currentGameData.GetNumberOfCards(charViablerUpgrade);
+                    _thirdCharacterNumber.text = "x" + GameData.currentGameData.GetNumberOfCards(charViablerUpgrade);
                     // Once the third image is filled, any remaining overflow heroes are ignored.
                     break; // Finish list
                 }

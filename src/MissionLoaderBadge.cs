@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Rays;
 
 /// <summary>
 /// Badge that tints one mission's icon white when it can be played and uses the disable colour

@@ -133,7 +133,7 @@ public class MissionsMenuState : MenuState
         {
             GameData.currentGameData.ClearRentedCharacters();
             GameData.currentGameData.SelectedCharacterId = "base";
-            LoadingController.Instance.LoadScene("InGame", null, replaceSquad: true);
+            LoadingController.Instance.LoadScene("InGame", null, pShowChallenges: true);
             MissionsNotificationIcon.showNotification = true;
         }
         else

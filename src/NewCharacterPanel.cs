@@ -155,7 +155,7 @@ public class NewCharacterPanel : MonoBehaviour
                 }
                 else
                 {
-                    _banners[i].ShowBanner();
+                    _banners[i].ShowBanner(null, null);
                 }
                 foundBanner = true;
                 break;
@@ -215,7 +215,7 @@ public class NewCharacterPanel : MonoBehaviour
         if (pCharacterData.characterType != Characters.CharacterType.Base)
             _rarityBadges[(int)pCharacterData.characterType].SetActive(true);
 
-        if (pCharacterData.colorType != Characters.CharacterColor.Base)
+        if (pCharacterData.colorType != Characters.CharacterColor.None)
             _colorGems[(int)pCharacterData.colorType].SetActive(true);
     }
 

@@ -16,6 +16,7 @@ public class OptionsMenuState : MenuState
 
     protected bool _linkingAccount = false;
     protected bool _longingIntoAccount = false;
+    private new OptionsScreen _screen { get { return (OptionsScreen)base._screen; } set { base._screen = value; } }
 
     public OptionsMenuState(MenusController pController) : base(pController)
     {

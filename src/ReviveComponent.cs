@@ -52,7 +52,7 @@ public class ReviveComponent : MonoBehaviour
 	/// run again later from Update or the connect callback.
 	/// </summary>
 	public void Initialize(CharacterLoader pCharacterLoader, CharacterData pData, Action<CharacterData> pOnCharacterRevived,
-		Action<CharacterData> pOnCharacterAdded, Action pOnActionCancelled = null)
+		Action<CharacterData> pOnCharacterAdded = null, Action pOnActionCancelled = null)
 	{
 		if (_addToSquadButton != null)
 			_addToSquadButton.gameObject.SetActive(false);

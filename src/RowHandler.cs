@@ -38,7 +38,7 @@ public class RowHandler : MonoBehaviour
 
 
         // Static missions with staticMissions set use their own column count in place of rowWidth.
-        if (GameManager.currentGameMode == GameMode.STATIC && GameManager.staticMissions)
+        if (GameManager.currentGameMode == Rays.GameMode.STATIC && GameManager.staticMissions)
         {
             lengthRow = GameManager.Instance.staticMissionColumns;
         }
@@ -191,7 +191,7 @@ public class RowHandler : MonoBehaviour
         CoinElement coin = null;
 
         // NONE is rejected and yields null with a log message.
-        if (pCoinValue != Rays.CoinValues.NONE)
+        if (pCoinValue != Rays.CoinValues.None)
         {
             int random = Random.Range(0, _hitAreas.Count);
 
@@ -210,7 +210,7 @@ public class RowHandler : MonoBehaviour
     {
         CoinElement coin = null;
 
-        if (pCoinValue != Rays.CoinValues.NONE)
+        if (pCoinValue != Rays.CoinValues.None)
         {
 
             int random = pColumn;
@@ -410,7 +410,7 @@ public class RowHandler : MonoBehaviour
         int random = Random.Range(0, _hitAreas.Count);
         if (MatrixData.Instance.Data[pRow][random].IsFree && _hitAreas[random].IsFree)
         {
-            SingleCellElement wall = _hitAreas[random].SpawnWall();
+            SingleCellElement wall = _hitAreas[random].SpawnWall(false);
             if (wall != null)
             {
                 wall.PlaceElement();

@@ -21,7 +21,7 @@ public class SaveLoadManager : MonoBehaviour
     }
 
 	#region loadingSaving
-	public static void Save (bool pSaveBackend)
+	public static void Save (bool pSaveBackend = true)
 	{
 		BinaryFormatter bf = new BinaryFormatter ();
 		FileStream file = File.Create (Application.persistentDataPath + "/savedGames.gd");

@@ -90,7 +90,7 @@ public class ScoreCardCoinsGenerator : MonoBehaviour
 	/// Bonus coins count through OnBonusCoinGotToTarget and never call the finish callback. The
 	/// character and counter callback arguments are not stored here.
 	/// </summary>
-	public void SpawnBonusCoins(Vector3 pStartPosition, int pInitNumberOfCoins, int pNumberCoins, MenuCharacter pCharacter, Action<int> pOnCounterUpdated, Action pOnSequenceFinished)
+	public void SpawnBonusCoins(Vector3 pStartPosition, int pInitNumberOfCoins, int pNumberCoins, MenuCharacter pCharacter, Action<int> pOnCounterUpdated, Action pOnSequenceFinished = null)
 	{
 		_initNumberOfCoins = pInitNumberOfCoins;
 		_realNumberOfCoins = pNumberCoins;
@@ -103,7 +103,7 @@ public class ScoreCardCoinsGenerator : MonoBehaviour
 		SpawnCoinAroundStart(pStartPosition, pNumberCoins, true);
 	}
 
-	public void SpawnBonusCoins( int pInitNumberOfCoins, int pNumberCoins, MenuCharacter pCharacter, Action<int> pOnCounterUpdated, Action pOnSequenceFinished)
+	public void SpawnBonusCoins( int pInitNumberOfCoins, int pNumberCoins, MenuCharacter pCharacter, Action<int> pOnCounterUpdated, Action pOnSequenceFinished = null)
 	{
 		_initNumberOfCoins = pInitNumberOfCoins;
 		_realNumberOfCoins = pNumberCoins;

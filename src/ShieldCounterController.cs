@@ -23,7 +23,7 @@ public class ShieldCounterController : MonoBehaviour
     private void Awake()
     {
         // Disabling the object here stops OnEnable from running in classic mode.
-        if(GameManager.currentGameMode == GameMode.Classic)
+        if(GameManager.currentGameMode == Rays.GameMode.Classic)
         {
             this.gameObject.SetActive(false);
         }

@@ -60,7 +60,7 @@ public class SingleSquadMemberVisualization : MonoBehaviour
                 _characterImage.sprite = _data.menuSprite;
                 _characterImage.enabled = true;
                 _frame.gameObject.SetActive(false);
-                if (_data.colorType != FrameColorType.NONE)
+                if (_data.colorType != CharacterColor.None)
                 {
                     // The enum value doubles as the index into _colorFrames, so the array order
                     // must follow FrameColorType.
@@ -75,7 +75,7 @@ public class SingleSquadMemberVisualization : MonoBehaviour
                 _characterImage.sprite = _data.menuSprite;
                 _characterImage.enabled = true;
                 _frame.gameObject.SetActive(false);
-                if (_data.colorType != FrameColorType.NONE)
+                if (_data.colorType != CharacterColor.None)
                 {
                     _colorFrames[(int)_data.colorType].SetActive(true);
                 }

@@ -310,7 +310,7 @@ public class SkuButton : MonoBehaviour
                     {
                         bool isNew = !GameData.currentGameData.IsCharacterUnlocked(character.id);
                         GameData.currentGameData.UnlockCharacter(character.id);
-                        NewCharacterPanel.Instance.ShowResult("New Character", character, isNew);
+                        NewCharacterPanel.Instance.ShowResult("New Character", character, isNew, null);
                     }
                     else
                     {

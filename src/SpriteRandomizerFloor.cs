@@ -12,7 +12,7 @@ public class SpriteRandomizerFloor : SpriteRandomizer
     /// </summary>
     protected override void UpdateVisual()
     {
-        if (GameManager.currentGameMode != GameMode.Classic && _spritesMission.Count > 0)
+        if (GameManager.currentGameMode != Rays.GameMode.Classic && _spritesMission.Count > 0)
         {
             _mainSprite.sprite = _spritesMission[SelectedIndex];
         }

@@ -43,7 +43,7 @@ public class SquadSelectionState : MenuState
         GeneralMenu.Instance.HideNavigationBar();
         // The "base" character is revived on every entry, so it can always be chosen.
         GameData.currentGameData.GetCharacterAliveData("base").ReviveCharacter();
-        ((SquadSelectionScreen)_screen).SquadComponent.LoadComponenet();
+        ((SquadSelectionScreen)_screen).SquadComponent.LoadComponenet(false);
         ((SquadSelectionScreen)_screen).SquadComponent.OnSquadReady = OnSquadReady;
         ((SquadSelectionScreen)_screen).SquadComponent.OnQuitCompoenent = OnBackButtonPressed;
         

@@ -274,7 +274,7 @@ public class SquadSlotButton : MonoBehaviour {
     /// hidden.
     /// </summary>
     private void ValidateDeleteButton() {
-        if (_squadSlotIndex == 0 && _selectButton.Data != null && _selectButton.Data.characterType == Characters.CharacterType.Starter) {
+        if (_squadSlotIndex == 0 && _selectButton.Data != null && _selectButton.Data.characterType == Characters.CharacterType.Base) {
             _deleteButton.gameObject.SetActive(false);
         }
     }
@@ -300,7 +300,7 @@ public class SquadSlotButton : MonoBehaviour {
         _selectedSprite.gameObject.SetActive(true);
         if (_selectButton.Data != null)
         {
-            if (_squadSlotIndex == 0 && _selectButton.Data.characterType == Characters.CharacterType.Starter)
+            if (_squadSlotIndex == 0 && _selectButton.Data.characterType == Characters.CharacterType.Base)
             {
                 _deleteButton.gameObject.SetActive(false);
             }

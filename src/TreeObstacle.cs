@@ -39,7 +39,7 @@ public class TreeObstacle : HitAreaDisablerScript
 	public override void ShowDestructionParticles()
 	{
 		// Particles appear only in story mode; in other modes the destruction is silent.
-		if (GameManager.currentGameMode == GameModes.Story)
+		if (GameManager.currentGameMode == Rays.GameMode.Endless)
 		{
 			PoolableObject destroyedParticles = null;
 

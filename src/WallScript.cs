@@ -102,7 +102,7 @@ public class WallScript : HitAreaDisablerScript {
     public override void ShowDestructionParticles()
     {
         // Destruction effects exist only in infinity mode. Other modes show no particles.
-        if (GameManager.currentGameMode == GameModeType.infinity)
+        if (GameManager.currentGameMode == GameMode.Endless)
         {
             PoolableObject VFX = null;
             if(EnvironmentVisualState == EnvironmentController.EnvironmentState.Snow)

@@ -167,7 +167,7 @@ public class WorkBench : MonoBehaviour
         if (cd != null)
         {
             Characters.CharacterType ct = cd.characterType;
-            if (ct != Characters.CharacterType.COMMON)
+            if (ct != Characters.CharacterType.Common)
             {
                 _rarityBadges[(int)cd.characterType].SetActive(true);
             }

@@ -414,7 +414,7 @@ namespace Characters
 
         public static CharacterType FromPrizeTypeToCharacterType(PrizeType pPrizeType)
         {
-            if (pPrizeType == PrizeType.CharacterCommon) return CharacterType.Common;
+            if (pPrizeType == PrizeType.CharacteterCommon) return CharacterType.Common;
             else if (pPrizeType == PrizeType.CharacterRare) return CharacterType.Rare;
             else if (pPrizeType == PrizeType.CharacterEpic) return CharacterType.Epic;
 
@@ -425,7 +425,7 @@ namespace Characters
 
         public static bool IsPrizeACharacter(PrizeType pPrizeType)
         {
-            if (pPrizeType == PrizeType.CharacterCommon || pPrizeType == PrizeType.CharacterRare || pPrizeType == PrizeType.CharacterEpic)
+            if (pPrizeType == PrizeType.CharacteterCommon || pPrizeType == PrizeType.CharacterRare || pPrizeType == PrizeType.CharacterEpic)
             {
                 return true;
             }

@@ -9,6 +9,7 @@ namespace Characters {
         Rare = 2,
         Epic = 3,
         Legendary = 4,
-        Master = 5
+        Master = 5,
+        Disintegrated
     }
 }

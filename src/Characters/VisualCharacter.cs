@@ -420,7 +420,7 @@ namespace Characters
         public void SetMultiplierResetFace()
         {
             // The mad face appears only in classic mode.
-            if (GameManager.currentGameMode == GameMode.Classic)
+            if (GameManager.currentGameMode == Rays.GameMode.Classic)
             {
                 if (this.gameObject.activeInHierarchy)
                 {

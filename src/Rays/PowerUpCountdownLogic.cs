@@ -181,7 +181,7 @@ namespace Rays
         protected string GetStringWithColor(Characters.CharacterType pCharacterType, string innerText)
         {
             Characters.CharacterType type = pCharacterType;
-            if(type == Characters.CharacterType.None)
+            if(type == Characters.CharacterType.Base)
             {
                 type = Characters.CharacterType.Common;
             }

@@ -1,0 +1,85 @@
+// The Unity player's part for the host and the tests: start-up, taps, the screen listing, quitting.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public static class Player
+    {
+        public const string FirstScene = "Splash";
+
+        /// <summary>Sets the data folder, registers the scenes and assets and loads the first scene.</summary>
+        public static void Start(string dataPath)
+        {
+            Application.persistentDataPath = dataPath;
+            GameScenes.Register();
+            SceneManager.LoadScene(FirstScene);
+        }
+
+        private static GameObject[] Named(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name).ToArray();
+        }
+
+        /// <summary>
+        /// Clicks the active Button or Toggle, or calls the pointer handlers, on the object of that name; on an
+        /// object with a collider (a board cell) it presses the pointer there, so the game's input code reads it.
+        /// </summary>
+        public static bool Tap(string name)
+        {
+            foreach (GameObject go in Named(name))
+            {
+                PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+                Button button = go.GetComponent<Button>();
+                Toggle toggle = go.GetComponent<Toggle>();
+                IPointerClickHandler click = go.GetComponent<IPointerClickHandler>();
+                IPointerDownHandler down = go.GetComponent<IPointerDownHandler>();
+                IPointerUpHandler up = go.GetComponent<IPointerUpHandler>();
+                if (button != null) { if (button.interactable) button.onClick.Invoke(); }
+                else if (toggle != null) { if (toggle.interactable) toggle.isOn = !toggle.isOn; }
+                else if (click != null || down != null || up != null)
+                {
+                    down?.OnPointerDown(data);
+                    up?.OnPointerUp(data);
+                    click?.OnPointerClick(data);
+                }
+                else if (go.GetComponent<Collider>() != null || go.GetComponent<Collider2D>() != null)
+                {
+                    Input.Press(go);
+                    EngineLoop.Step(1f / 60f);
+                }
+                else continue;
+                EngineLoop.Step(1f / 60f);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>The active objects that hold a Button or a Text, with their text.</summary>
+        public static string Show()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("scene " + SceneManager.GetActiveScene().name);
+            foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
+            {
+                GameObject go = t.gameObject;
+                if (go.GetComponent<Button>() != null)
+                {
+                    Text label = go.GetComponentInChildren<Text>();
+                    sb.AppendLine("  [Button] " + go.name + (label != null && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : ""));
+                }
+                else if (go.GetComponent<Text>() != null && go.GetComponentInParent<Button>() == null)
+                    sb.AppendLine("  [Text] " + go.name + " \"" + go.GetComponent<Text>().text + "\"");
+            }
+            return sb.ToString();
+        }
+
+        public static void Quit() { Application.Quit(); }
+    }
+}

@@ -1,0 +1,35 @@
+// The start: stands in for the Unity player. Sets the data folder, registers the scenes, loads the first one and
+// steps frames while it reads typed commands (wait SECONDS, tap NAME, show, quit) from standard input.
+using System;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string dataPath = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+            Player.Start(string.IsNullOrEmpty(dataPath) ? Path.Combine(AppContext.BaseDirectory, "PersistentData") : dataPath);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+                string arg = parts.Length > 1 ? parts[1].Trim() : "";
+                switch (parts[0])
+                {
+                    case "": break;
+                    case "wait": EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+                    case "tap": Console.WriteLine(Player.Tap(arg) ? "tapped " + arg : "no active object named " + arg); break;
+                    case "show": Console.Write(Player.Show()); break;
+                    case "quit": Player.Quit(); return 0;
+                    default: Console.WriteLine("commands: wait SECONDS | tap NAME | show | quit"); break;
+                }
+            }
+            Player.Quit();
+            return 0;
+        }
+    }
+}

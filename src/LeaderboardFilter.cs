@@ -1,0 +1,6 @@
+// All is LeaderboardsScreen's default filter.
+public enum LeaderboardFilter
+{
+    All,
+    Friends
+}

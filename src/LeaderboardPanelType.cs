@@ -1,0 +1,6 @@
+// Global is LeaderboardsScreen's default panel.
+public enum LeaderboardPanelType
+{
+    Global,
+    Regional
+}

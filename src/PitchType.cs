@@ -1,0 +1,7 @@
+// None (0) is CharacterData's default: no pitch mixer.
+public enum PitchType
+{
+    None,
+    Faster,
+    Amp
+}

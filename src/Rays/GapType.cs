@@ -1,0 +1,8 @@
+namespace Rays
+{
+    // Only Border is named by the code.
+    public enum GapType
+    {
+        Border
+    }
+}
