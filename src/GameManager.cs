@@ -1141,7 +1141,8 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// One line of a designed pattern: delays hold the next line, bomb entries are placed at grid
-    /// coordinates (G) or relative to the character; a non-number picks a random place.
+    /// coordinates (G, rows counted from the first row in front of the border) or relative to the
+    /// character; a non-number picks a random place.
     /// </summary>
     private void ExecuteExperienceLine(List<CustomExperience> pLine)
     {
@@ -1169,7 +1170,7 @@ public class GameManager : MonoBehaviour
                 int column;
                 if (experience.isGlobal)
                 {
-                    row = ParsePosition(experience.yPos, _rows.Count);
+                    row = 1 + ParsePosition(experience.yPos, _rows.Count - 1);
                     column = ParsePosition(experience.xPos, _rows[0].HitAreas.Count);
                 }
                 else

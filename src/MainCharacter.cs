@@ -153,7 +153,7 @@ public class MainCharacter : GameElement
             return;
         }
 
-        if (GameManager.currentGameMode == GameMode.Ingame)
+        if (GameManager.currentGameMode == GameMode.Endless)
         {
             // In the main mode the character is marked dead and the game is saved whatever happens
             // next, so the death is stored even if a squad member carries on.
@@ -238,7 +238,7 @@ public class MainCharacter : GameElement
 
         // In the main mode, without a forced squad, the new member's power then starts through the
         // speed boost manager.
-        if (GameManager.currentGameMode == GameMode.Ingame && !_forcingSquad)
+        if (GameManager.currentGameMode == GameMode.Endless && !_forcingSquad)
         {
             SpeedBoostLogicManager.Instance.ActivatePowerAfterTransformation(GameData.currentGameData.SelectedCharacter.characterType, null);
         }
@@ -822,7 +822,7 @@ public class MainCharacter : GameElement
     {
         if (GameData.currentGameData != null)
         {
-            if (GameManager.currentGameMode != GameMode.Ingame || _forcingSquad)
+            if (GameManager.currentGameMode != GameMode.Endless || _forcingSquad)
             {
                 if (pCharacterIdOverride == string.Empty)
                 {
@@ -937,7 +937,7 @@ public class MainCharacter : GameElement
     {
         // A random action runs only in the main mode, with both times positive and min less than
         // max. Otherwise no timer is started, and an existing timer is left as it is.
-        if (GameManager.currentGameMode == GameMode.Ingame
+        if (GameManager.currentGameMode == GameMode.Endless
             && GameData.currentGameData.SelectedCharacter.randomAction
             && GameData.currentGameData.SelectedCharacter.minActionTime > 0
             && GameData.currentGameData.SelectedCharacter.maxActionTime > 0

@@ -70,7 +70,7 @@ public class ScoreManager : MonoBehaviour
 	
 	public void AddScore(ScoreDataSet.ScoreType pScoreType)
 	{
-		if (GameManager.currentGameMode == Rays.GameMode.Normal)
+		if (GameManager.currentGameMode == Rays.GameMode.Endless)
 		{
 			if (pScoreType == ScoreDataSet.ScoreType.MeterTravelled)
 			{
@@ -164,7 +164,7 @@ public class ScoreManager : MonoBehaviour
 	
 	void Update()
 	{		
-		if (GameManager.currentGameMode == Rays.GameMode.Normal)
+		if (GameManager.currentGameMode == Rays.GameMode.Endless)
 		{
 			// Nothing counts down during freeze or coin countdowns, or until both of their
 			// instances exist.

@@ -9,7 +9,7 @@ public class TextureGrassRandomizer : TextureRandomizer
 	{
 		// In non-Normal modes with mission textures present, this returns without running
 		// TextureRandomizer.UpdateVisual, so its rotation and ease-back reset are skipped.
-		if (GameManager.currentGameMode != Rays.GameMode.Normal && _texturesMission.Count > 0)
+		if (GameManager.currentGameMode != Rays.GameMode.Endless && _texturesMission.Count > 0)
 		{
 			_mainRenderer.material.mainTexture = _textures[SelectedIndex];
 			return;

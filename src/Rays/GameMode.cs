@@ -1,6 +1,6 @@
 namespace Rays
 {
-    // None is 0 (GameData turns None into MissionStarter); the six first values are indexed by int (KeyElement, MissionFillBadge; MissionUnlockedPopup uses value - 1).
+    // The main mode (compared elsewhere as Normal and Ingame) is Endless. None is 0 (GameData turns None into MissionStarter); the six first values are indexed by int (KeyElement, MissionFillBadge; MissionUnlockedPopup uses value - 1).
     public enum GameMode
     {
         None,
@@ -9,10 +9,8 @@ namespace Rays
         MissionEasy,
         MissionMedium,
         MissionHard,
-        Ingame,
         Boss,
         Classic,
-        Normal,
         STATIC
     }
 }

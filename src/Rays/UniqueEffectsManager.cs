@@ -38,7 +38,7 @@ namespace Rays
             _instance = this;
             Initialize();
 
-            if (GameManager.currentGameMode != GameMode.Normal)
+            if (GameManager.currentGameMode != GameMode.Endless)
             {
                 gameObject.SetActive(false);
             }

@@ -356,6 +356,8 @@ namespace UnityEngine
             {
                 Component c = queue.Dequeue();
                 if (c.destroyed || IsEngineType(c.GetType())) continue;
+                foreach (Type sibling in LookedUpOnSelf(c.GetType()))
+                    if (c.gameObject.GetComponent(sibling) == null) c.gameObject.AddComponent(sibling);
                 foreach (FieldInfo f in SerializedFields(c.GetType(), false))
                 {
                     if (!(f.GetValue(c) is null) && !(f.GetValue(c) is Object o && o == null)) continue;
@@ -391,6 +393,41 @@ namespace UnityEngine
                 }
                 FillDefaults(c);
             }
+        }
+
+        private static readonly Dictionary<Type, Type[]> s_lookups = new Dictionary<Type, Type[]>();
+
+        /// <summary>
+        /// The engine components that a game component's code fetches with GetComponent&lt;T&gt;(): the object that
+        /// carried it in the scene carried those too, so a filled object gets them (read off the method bodies).
+        /// </summary>
+        private static Type[] LookedUpOnSelf(Type type)
+        {
+            if (s_lookups.TryGetValue(type, out Type[] found)) return found;
+            HashSet<Type> types = new HashSet<Type>();
+            for (Type t = type; t != null && !IsEngineType(t); t = t.BaseType)
+                foreach (MethodBase m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Cast<MethodBase>()
+                    .Concat(t.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)))
+                {
+                    byte[] il = m.GetMethodBody()?.GetILAsByteArray();
+                    if (il == null) continue;
+                    for (int i = 0; i + 4 < il.Length; i++)
+                    {
+                        if (il[i] != 0x28 && il[i] != 0x6F) continue;
+                        try
+                        {
+                            MethodBase called = t.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), t.IsGenericType ? t.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+                            if (called is MethodInfo mi && mi.Name == "GetComponent" && mi.IsGenericMethod && IsEngineType(mi.DeclaringType))
+                            {
+                                Type wanted = mi.GetGenericArguments()[0];
+                                if (typeof(Component).IsAssignableFrom(wanted) && IsEngineType(wanted) && !wanted.IsAbstract && !typeof(Transform).IsAssignableFrom(wanted)) types.Add(wanted);
+                            }
+                        }
+                        catch (ArgumentException) { }
+                        catch (BadImageFormatException) { }
+                    }
+                }
+            return s_lookups[type] = types.ToArray();
         }
 
         private static GameObject NewChild(Component owner, FieldInfo f)
