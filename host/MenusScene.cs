@@ -61,8 +61,19 @@ namespace Host
             Ui("MissionsScreen", canvas.transform).AddComponent<MissionsScreen>();
             Ui("HeroSelectionScreen", canvas.transform).AddComponent<HeroSelectionScreen>();
 
+            MenusBoot(managers, canvas.transform);
+            MenusStore(managers, canvas.transform);
+            MenusCharacters(managers, canvas.transform);
+            MenusSocial(managers, canvas.transform);
+
             new GameObject("MenusController").AddComponent<MenusController>();
         }
+
+        // Each part of the menus sets, in its own file under host/Menus/, the values its jobs need.
+        static partial void MenusBoot(GameObject managers, Transform canvas);
+        static partial void MenusStore(GameObject managers, Transform canvas);
+        static partial void MenusCharacters(GameObject managers, Transform canvas);
+        static partial void MenusSocial(GameObject managers, Transform canvas);
 
         /// <summary>Prefabs and assets that Resources.Load finds by path.</summary>
         private static void RegisterSharedAssets()

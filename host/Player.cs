@@ -18,6 +18,7 @@ namespace Host
         public static void Start(string dataPath)
         {
             Application.persistentDataPath = dataPath;
+            Application.version = Resources.Load<TextAsset>("BuildVersion").text.Trim();
             GameScenes.Register();
             SceneManager.LoadScene(FirstScene);
         }
