@@ -65,6 +65,9 @@ namespace Host
             MenusStore(managers, canvas.transform);
             MenusCharacters(managers, canvas.transform);
             MenusSocial(managers, canvas.transform);
+            // These keep themselves across scenes, which Unity allows only for root objects.
+            foreach (string kept in new[] { "LoadingController", "SocialManager", "ChallengeManager" })
+                canvas.transform.Find(kept).SetParent(null, false);
 
             new GameObject("MenusController").AddComponent<MenusController>();
         }

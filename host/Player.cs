@@ -42,20 +42,24 @@ namespace Host
                 IPointerClickHandler click = go.GetComponent<IPointerClickHandler>();
                 IPointerDownHandler down = go.GetComponent<IPointerDownHandler>();
                 IPointerUpHandler up = go.GetComponent<IPointerUpHandler>();
-                if (button != null) { if (button.interactable) button.onClick.Invoke(); }
-                else if (toggle != null) { if (toggle.interactable) toggle.isOn = !toggle.isOn; }
-                else if (click != null || down != null || up != null)
+                try
                 {
-                    down?.OnPointerDown(data);
-                    up?.OnPointerUp(data);
-                    click?.OnPointerClick(data);
+                    if (button != null) { if (button.interactable) button.onClick.Invoke(); }
+                    else if (toggle != null) { if (toggle.interactable) toggle.isOn = !toggle.isOn; }
+                    else if (click != null || down != null || up != null)
+                    {
+                        down?.OnPointerDown(data);
+                        up?.OnPointerUp(data);
+                        click?.OnPointerClick(data);
+                    }
+                    else if (go.GetComponent<Collider>() == null && go.GetComponent<Collider2D>() == null) continue;
                 }
-                else if (go.GetComponent<Collider>() != null || go.GetComponent<Collider2D>() != null)
+                catch (Exception ex) { EngineLoop.Report(ex); } // the event system logs a handler's exception and goes on
+                if (button == null && toggle == null && click == null && down == null && up == null)
                 {
                     Input.Press(go);
                     EngineLoop.Step(1f / 60f);
                 }
-                else continue;
                 EngineLoop.Step(1f / 60f);
                 return true;
             }

@@ -369,13 +369,6 @@ public class GameManager : MonoBehaviour
         _character.Relocate(GetStartCell(), true, false);
         RefreshMatrixData(_levelStage);
 
-        // Rows ahead of the character start with content.
-        for (int i = _playerRow + 2; i < _rows.Count; i++)
-        {
-            PopulateRow(i);
-        }
-        RefreshMatrixData(_levelStage);
-
         Characters.CharacterData character = GameData.currentGameData.SelectedCharacter;
         if (UniqueEffectsManager.Instance != null)
         {
@@ -410,6 +403,13 @@ public class GameManager : MonoBehaviour
         ShowIngameUI(true);
 
         Messenger.Broadcast(DodgeEventType.StartGame);
+
+        // Rows ahead of the character start with content.
+        for (int i = _playerRow + 2; i < _rows.Count; i++)
+        {
+            PopulateRow(i);
+        }
+        RefreshMatrixData(_levelStage);
     }
 
     private void LoadGameModeData(Rays.GameMode pMode)
@@ -626,6 +626,10 @@ public class GameManager : MonoBehaviour
         RowHandler row = _rows[0];
         int characterColumn = row.GetCharacterPosition();
         _rows.RemoveAt(0);
+        Vector3 position = row.transform.localPosition;
+        position.z = _rows[_rows.Count - 1].transform.localPosition.z - GRID_ELEMENT_HEIGHT;
+        row.transform.localPosition = position;
+        _rows.Add(row);
 
         if (characterColumn >= 0 && !_characterDead)
         {
@@ -642,11 +646,6 @@ public class GameManager : MonoBehaviour
         }
 
         row.ResetRow(true);
-        Vector3 position = row.transform.localPosition;
-        position.z = _rows[_rows.Count - 1].transform.localPosition.z - GRID_ELEMENT_HEIGHT;
-        row.transform.localPosition = position;
-        _rows.Add(row);
-
         RefreshMatrixData(_levelStage);
         PopulateRow(_rows.Count - 1);
         RefreshMatrixData(_levelStage);
@@ -719,11 +718,6 @@ public class GameManager : MonoBehaviour
             ShieldSpawnLogic.Instance.StartShieldSpawning();
         }
 
-        if (!_isBoosting && _shieldPurchaseEnded && PowerupSpawnLogic.Instance != null)
-        {
-            PowerupSpawnLogic.Instance.GeneratePowerUp();
-        }
-
         // The distance sign marks the record on the row that reaches the border at that meter.
         int rowMeter = _metersReported + pRowIndex + 1;
         if (IsEndless && GameData.currentGameData.MaxDistance > 0 && rowMeter == GameData.currentGameData.MaxDistance)
@@ -732,6 +726,11 @@ public class GameManager : MonoBehaviour
         }
 
         _matrixDirty = true;
+
+        if (!_isBoosting && _shieldPurchaseEnded && PowerupSpawnLogic.Instance != null)
+        {
+            PowerupSpawnLogic.Instance.GeneratePowerUp();
+        }
     }
 
     private void SpawnRowCoins(RowHandler pRow, int pRowIndex, AttackWave pWave)
@@ -1441,7 +1440,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void Boost(float pDistance)
     {
-        if (_characterDead || _rows == null)
+        if (_characterDead || !_gameInProgress || _rows == null)
         {
             return;
         }

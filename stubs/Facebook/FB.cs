@@ -116,6 +116,7 @@ namespace Facebook.Unity
 		const string LOGIN_FILE = "FacebookStandIn.txt";
 
 		public static bool IsInitialized { get; private set; }
+		static string _initPath;
 
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
@@ -130,12 +131,13 @@ namespace Facebook.Unity
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
-			if (!IsInitialized)
+			// Another data folder is another device: its own saved login, or none.
+			if (!IsInitialized || _initPath != LoginFilePath)
 			{
 				IsInitialized = true;
-				string path = LoginFilePath;
-				if (path != null && File.Exists(path) && File.ReadAllText(path).Trim() == FacebookLocalUser.Id)
-					AccessToken.CurrentAccessToken = new AccessToken(FacebookLocalUser.Token, FacebookLocalUser.Id);
+				string path = _initPath = LoginFilePath;
+				AccessToken.CurrentAccessToken = path != null && File.Exists(path) && File.ReadAllText(path).Trim() == FacebookLocalUser.Id
+					? new AccessToken(FacebookLocalUser.Token, FacebookLocalUser.Id) : null;
 			}
 			if (onInitComplete != null)
 				onInitComplete();

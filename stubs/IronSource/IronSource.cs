@@ -1,5 +1,6 @@
-// Stand-in for the ironSource ads SDK (IronSource, IronSourceEvents, IronSourceError, IronSourcePlacement; not available here): a rewarded video is always available and completes at once.
+// Stand-in for the ironSource ads SDK (IronSource, IronSourceEvents, IronSourceError, IronSourcePlacement; not available here): a rewarded video is always available and completes on the next frame.
 using System;
+using System.Collections;
 using UnityEngine;
 
 public class IronSource
@@ -37,15 +38,27 @@ public class IronSource
 		showRewardedVideo(DefaultPlacementName);
 	}
 
-	// Raises the callbacks in the order the SDK sends them for a video watched to its end.
+	// Raises the callbacks in the order the SDK sends them for a video watched to its end, on the next frame: the SDK
+	// reports after showRewardedVideo has returned.
 	public void showRewardedVideo(string placementName)
 	{
+		GameObject video = new GameObject("IronSourceVideo");
+		UnityEngine.Object.DontDestroyOnLoad(video);
+		video.AddComponent<VideoPlayback>().StartCoroutine(Play(video, placementName));
+	}
+
+	static IEnumerator Play(GameObject pVideo, string pPlacementName)
+	{
+		yield return null;
+		UnityEngine.Object.Destroy(pVideo);
 		IronSourceEvents.RaiseRewardedVideoAdOpened();
 		IronSourceEvents.RaiseRewardedVideoAdStarted();
-		IronSourceEvents.RaiseRewardedVideoAdRewarded(new IronSourcePlacement(placementName, "Reward", 1));
+		IronSourceEvents.RaiseRewardedVideoAdRewarded(new IronSourcePlacement(pPlacementName, "Reward", 1));
 		IronSourceEvents.RaiseRewardedVideoAdEnded();
 		IronSourceEvents.RaiseRewardedVideoAdClosed();
 	}
+
+	class VideoPlayback : MonoBehaviour { }
 
 	public void onApplicationPause(bool isPaused)
 	{

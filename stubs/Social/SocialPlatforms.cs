@@ -52,7 +52,9 @@ namespace UnityEngine.SocialPlatforms
 		{
 			public const string LocalId = "local-player";
 			public const string LocalName = "Local Player";
-			bool _authenticated;
+			// Signed in on the device (data folder) where Authenticate ran; another data folder is another device.
+			string _authenticatedOn;
+			bool _authenticated { get { return _authenticatedOn != null && _authenticatedOn == Application.persistentDataPath; } set { _authenticatedOn = value ? Application.persistentDataPath : null; } }
 			public string userName { get { return _authenticated ? LocalName : string.Empty; } }
 			public string id { get { return _authenticated ? LocalId : string.Empty; } }
 			public bool authenticated { get { return _authenticated; } }

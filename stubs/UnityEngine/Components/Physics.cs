@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Rigidbody, Collider family, Physics, Physics2D and hit structs (Unity engine, not
-// available here): no physics engine. Colliders give axis-aligned bounds from their transform; overlap queries test
-// those bounds; a raycast hits only the collider under what the host pressed (Input.PointerTarget).
+// available here): no physics engine; a Rigidbody only spins down under its angular drag. Colliders give axis-aligned
+// bounds from their transform; overlap queries test those bounds; a raycast hits only the collider under what the host
+// pressed (Input.PointerTarget).
 using System;
 using System.Collections.Generic;
 
@@ -19,7 +20,9 @@ namespace UnityEngine
 		public Rigidbody() { }
 
 		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
+		public Vector3 angularVelocity { get { Spin(); return m_AngularVelocity; } set { Spin(); m_AngularVelocity = value; } }
+		private Vector3 m_AngularVelocity;
+		private float m_SpunTo;
 		public float angularDrag { get; set; } = 0.05f;
 		public float mass { get; set; } = 1f;
 		public bool isKinematic { get; set; }
@@ -33,6 +36,23 @@ namespace UnityEngine
 				case ForceMode.Acceleration: return amount * Time.fixedDeltaTime;
 				case ForceMode.Impulse: return amount / mass;
 				default: return amount;
+			}
+		}
+
+		// The one motion kept: a free body turns by its angular velocity (capped at maxAngularVelocity), slowed by its
+		// angular drag, and comes to rest below 0.1 rad/s as a sleeping body does; advanced to the current time whenever
+		// the velocity is read or set. No collisions, forces or gravity.
+		private void Spin()
+		{
+			float dt = Time.time - m_SpunTo;
+			m_SpunTo = Time.time;
+			for (; dt > 0f && !isKinematic && m_AngularVelocity != Vector3.zero; dt -= Time.fixedDeltaTime)
+			{
+				float h = Mathf.Min(dt, Time.fixedDeltaTime);
+				if (m_AngularVelocity.magnitude > maxAngularVelocity) m_AngularVelocity = m_AngularVelocity.normalized * maxAngularVelocity;
+				transform.rotation = Quaternion.AngleAxis(m_AngularVelocity.magnitude * h * Mathf.Rad2Deg, m_AngularVelocity.normalized) * transform.rotation;
+				m_AngularVelocity *= Mathf.Clamp01(1f - angularDrag * h);
+				if (m_AngularVelocity.magnitude < 0.1f) m_AngularVelocity = Vector3.zero;
 			}
 		}
 

@@ -105,7 +105,7 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Report(ex.InnerException ?? ex); return null; }
         }
 
-        internal static void Report(Exception ex)
+        public static void Report(Exception ex)
         {
             Exceptions.Add(ex);
             Debug.LogException(ex);
@@ -450,11 +450,11 @@ namespace UnityEngine
         internal static void BuildScene(Action build, Func<IEnumerable<GameObject>> roots)
         {
             s_suppress++;
-            int before = s_objects.Count;
+            HashSet<GameObject> before = new HashSet<GameObject>(s_objects);
             try
             {
                 build();
-                List<GameObject> made = s_objects.Skip(before).Where(g => !g.destroyed).ToList();
+                List<GameObject> made = s_objects.Where(g => !before.Contains(g) && !g.destroyed).ToList();
                 s_sceneInstances = new HashSet<Component>(made.SelectMany(g => g.components));
                 foreach (GameObject g in made.Where(g => g.transform.parent == null).ToList()) FillTree(g);
             }

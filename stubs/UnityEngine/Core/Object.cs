@@ -38,7 +38,9 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.MarkDontDestroy();
+            if (go == null) return;
+            if (go.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            else go.MarkDontDestroy();
         }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)EngineLoop.Clone(original, null, null, null, false); }
