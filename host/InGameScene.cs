@@ -7,7 +7,13 @@ namespace Host
     {
         private static void BuildInGame()
         {
-            new GameObject("InGame");
+            GameObject root = new GameObject("InGame");
+            InGameElements(root);
+            InGameEnd(root);
         }
+
+        // Each part of the run sets, in its own file under host/InGame/, the values its jobs need.
+        static partial void InGameElements(GameObject root);
+        static partial void InGameEnd(GameObject root);
     }
 }

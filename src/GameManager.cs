@@ -158,7 +158,6 @@ public class GameManager : MonoBehaviour
     private int _continuesUsed;
     private RowHandler _keyRow;
     private CoinValues _latestCoinsValue = CoinValues.LowValue;
-    private HashSet<GameObject> _collectables = new HashSet<GameObject>();
 
     #endregion
 
@@ -306,7 +305,6 @@ public class GameManager : MonoBehaviour
         _keysCollected = 0;
         _continuesUsed = 0;
         _keyRow = null;
-        _collectables.Clear();
         _latestCoinsValue = CoinValues.LowValue;
 
         if (ScoreManager.Instance != null)
@@ -704,7 +702,7 @@ public class GameManager : MonoBehaviour
         SpawnRowCoins(row, pRowIndex, wave);
         row.SpawnRandomGem(pRowIndex);
 
-        if (!IsEndless && MissionKeysManager.Instance != null && !MissionKeysManager.Instance.KeyOnBoard && _keyRow == null)
+        if (!IsEndless && MissionKeysManager.Instance != null && !MissionKeysManager.Instance.KeyOnBoard)
         {
             if (row.SpawnRandomKey(pRowIndex))
             {
@@ -743,35 +741,29 @@ public class GameManager : MonoBehaviour
                 break;
             case AttackWave.CoinsStatus.Forced:
             case AttackWave.CoinsStatus.BossReward:
-                TrackCollectable(pRow.SpawnRandomCoin(pRowIndex, _latestCoinsValue));
+                pRow.SpawnRandomCoin(pRowIndex, _latestCoinsValue);
                 break;
             case AttackWave.CoinsStatus.Centered:
             case AttackWave.CoinsStatus.DragTutorial:
-                TrackCollectable(pRow.SpawnCoin(pRowIndex, center, _latestCoinsValue));
+                pRow.SpawnCoin(pRowIndex, center, _latestCoinsValue);
                 break;
             case AttackWave.CoinsStatus.GemsRain:
-                TrackCollectable(pRow.SpawnRandomGem(pRowIndex, true));
+                pRow.SpawnRandomGem(pRowIndex, true);
                 break;
             default:
                 if (_isBoosting || Random.Range(0f, 1f) < COINS_ROW_PROBABILITY)
                 {
-                    TrackCollectable(pRow.SpawnRandomCoin(pRowIndex, _latestCoinsValue));
+                    pRow.SpawnRandomCoin(pRowIndex, _latestCoinsValue);
                 }
                 break;
         }
     }
 
-    private void TrackCollectable(MonoBehaviour pCollectable)
-    {
-        if (pCollectable != null)
-        {
-            _collectables.Add(pCollectable.gameObject);
-        }
-    }
-
+    /// <summary>
+    /// A coin or gem left its cell: the matrix is rebuilt on the next frame.
+    /// </summary>
     public void RemoveAndRefreshCollectionStatus(GameObject pCollectable)
     {
-        _collectables.Remove(pCollectable);
         _matrixDirty = true;
     }
 
@@ -1228,7 +1220,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void TriggerBossSequence()
     {
-        if (_bossBattleInProgress)
+        if (_bossBattleInProgress || !_gameInProgress)
         {
             return;
         }
@@ -1427,7 +1419,6 @@ public class GameManager : MonoBehaviour
 
             if (collectable != null)
             {
-                TrackCollectable(collectable);
                 spawned++;
             }
         }
@@ -1464,6 +1455,9 @@ public class GameManager : MonoBehaviour
         _character.transform.SetParent(null, true);
     }
 
+    /// <summary>
+    /// The character has already left its cell in Boost, so nothing waits for this animation.
+    /// </summary>
     private void OnBoostAnticipationReady()
     {
     }
@@ -1696,12 +1690,7 @@ public class GameManager : MonoBehaviour
 
         if (_isBoosting)
         {
-            _isBoosting = false;
-            _boostLanding = false;
-            if (SpeedBoostLogicManager.Instance != null)
-            {
-                SpeedBoostLogicManager.Instance.ForceStop();
-            }
+            OnBoostLanded();
         }
 
         _character.Die();

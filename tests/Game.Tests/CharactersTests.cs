@@ -61,6 +61,24 @@ namespace Game.Tests
             Assert.Equal(CharacterType.Rare, result.characterType);
             Assert.Equal(CharacterColor.Red, result.colorType);
             Assert.Equal("WorkShopMenuState", State);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void MergeCutOffByAQuitStartsItsFallbackResultAtTheNextStart()
+        {
+            ToMainMenu();
+            Own("bc1", 4);
+            Coins(100);
+            Tap("NavCharacters", "bc1", "bc1", "bc1", "bc1", "mergeCharactersButton");
+            Restart();
+            ToMainMenu();
+            CharacterData result = CharactersDataSet.Instance.GetCharacter(Data.Workbenches[0].CurrentCharacter);
+            Assert.Equal(CharacterType.Rare, result.characterType);
+            Assert.Equal(CharacterColor.Blue, result.colorType);
+            Assert.Equal(0, PlayerPrefs.GetInt(MergeDiceLogic.PENDING_MERGE_KEY));
+            Assert.Equal(0, Data.GetNumberOfCards("bc1"));
+            Assert.Equal(30, Data.CoinsBalance);
         }
 
         [Fact]
@@ -150,6 +168,7 @@ namespace Game.Tests
             EngineLoop.Run(1f);
             Assert.False(Data.Workbenches[0].IsBusy);
             Assert.True(Data.IsCharacterUnlocked("rc1"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
@@ -211,6 +230,7 @@ namespace Game.Tests
             EngineLoop.Run(2f);
             Assert.Equal(new[] { "rc1", "gc1" }, Data.SquadSlots.Take(2).Select(s => s.CurrentCharacter));
             Assert.Equal("InGame", SceneManager.GetActiveScene().name);
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
@@ -242,6 +262,7 @@ namespace Game.Tests
             EngineLoop.Run(2f);
             Assert.Equal("rc1", Data.SquadSlots[0].CurrentCharacter);
             Assert.Equal("InGame", SceneManager.GetActiveScene().name);
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }

@@ -369,7 +369,7 @@ namespace UnityEngine
                     }
                     else if (typeof(Component).IsAssignableFrom(ft) || (ft.IsInterface && !IsEngineType(ft)))
                     {
-                        Component found = IsEngineType(ft) || s_sceneInstances == null ? null : s_sceneInstances.FirstOrDefault(i => !i.destroyed && ft.IsInstanceOfType(i));
+                        Component found = IsEngineType(ft) ? null : s_sceneInstances?.FirstOrDefault(i => !i.destroyed && ft.IsInstanceOfType(i)) ?? Enclosing(c, ft);
                         if (found == null && !ft.IsAbstract && !ft.IsInterface)
                         {
                             GameObject child = NewChild(c, f);
@@ -428,6 +428,14 @@ namespace UnityEngine
                     }
                 }
             return s_lookups[type] = types.ToArray();
+        }
+
+        /// <summary>One of the owner's own objects or ancestors that already carries the type (so types that refer to each other don't nest forever).</summary>
+        private static Component Enclosing(Component owner, Type type)
+        {
+            for (Transform t = owner.transform; t != null; t = t.parent)
+                foreach (Component c in t.gameObject.components) if (c != owner && !c.destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
         }
 
         private static GameObject NewChild(Component owner, FieldInfo f)
