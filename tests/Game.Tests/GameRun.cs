@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +17,18 @@ namespace Game.Tests
         protected GameRun()
         {
             EngineLoop.Reset();
+            ForgetSubscribers();
             Host.Player.Start(DataPath);
+        }
+
+        /// <summary>Empties what a fresh process starts without: the game's static event subscriptions.</summary>
+        private static void ForgetSubscribers()
+        {
+            foreach (Type t in typeof(GameManager).Assembly.GetTypes())
+                if (!t.IsGenericTypeDefinition)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                        if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly) f.SetValue(null, null);
+            ((IDictionary)typeof(Messenger).GetField("_eventTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         }
 
         /// <summary>Quits and starts the player again on the same data folder.</summary>
