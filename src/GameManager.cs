@@ -201,7 +201,24 @@ public class GameManager : MonoBehaviour
 
     private void Start()
     {
+        // Giant mode follows the Cubezilla power: the character grows when it starts and shrinks when it ends.
+        if (CubezillaLogicManager.Instance != null)
+        {
+            CubezillaLogicManager.Instance.AddOberver(OnCubezillaStateChanged);
+        }
         StartMode(currentGameMode);
+    }
+
+    private void OnCubezillaStateChanged(PowerupType pType, bool pActive)
+    {
+        if (pActive)
+        {
+            _character.EnterCubezillaMode(delegate { });
+        }
+        else if (_character.OnCubezillaMode)
+        {
+            _character.EndCubezillaMode(delegate { });
+        }
     }
 
     private void OnApplicationPause(bool pPaused)

@@ -141,6 +141,8 @@ public class HitAreaScript : MonoBehaviour
         set
         {
             _hasCharacter = value;
+            // Relocate gives the cell the character (also when the run places or pushes it), so a blast here finds it.
+            if (value) hitAreaWithPlayer = this;
         }
     }
 

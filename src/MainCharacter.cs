@@ -1302,7 +1302,7 @@ public class MainCharacter : GameElement
         if (numbOfSinged > 1)
         {
             // Maps the number of singed directions onto consecutive score types starting at
-            // DoubleSinge: 2 gives DoubleSinge, 3 the next entry, 4 the one after. Only counts
+            // Singed2: 2 gives Singed2, 3 the next entry, 4 the one after. Only counts
             // above 1 reach here, so the enum must keep those entries contiguous and in that
             // order.
             ScoreDataSet.ScoreType scoreType = (ScoreDataSet.ScoreType)((int)ScoreDataSet.ScoreType.Singed2 + (numbOfSinged - 2));

@@ -248,78 +248,84 @@ namespace Host
         /// <summary>Squad selection: the grid, four slots (the first owned; the others rented with gems or bought) and revive.</summary>
         private static void Squad(Transform screen)
         {
-            Content(screen, content =>
+            Content(screen, content => Set(screen.GetComponent<SquadSelectionScreen>(), "_squadComponent", SquadComponent(content)));
+        }
+
+        /// <summary>The squad component (also on the InGame scene's squad screen).</summary>
+        private static SquadSelectionComponent SquadComponent(Transform content)
+        {
+            SquadSelectionComponent squad = Ui("SquadSelection", content).AddComponent<SquadSelectionComponent>();
+            Transform at = squad.transform;
+            Set(squad, "_grid", Grid("SquadGrid", at));
+            Set(squad, "_squadReadyButton", Btn("squadPlayButton", at));
+            SquadComponentLayout[] layouts = Layouts(at);
+            Set(squad, "_layouts", layouts);
+            AddToSquadComponent add = Ui("AddToSquad", layouts[(int)SquadComponentState.Adding].visualObject.transform).AddComponent<AddToSquadComponent>();
+            Listen(add.transform, "confirmAddToSquadButton", add.OnAddButtonPressed);
+            Set(squad, "_addToSquadComponent", add);
+            GameObject revivePopup = Ui("squadRevivePopup", at);
+            revivePopup.AddComponent<RevivePopup>();
+            Set(squad, "_revivePopup", revivePopup);
+            Set(squad, "_closeRevivePopup", Btn("closeSquadRevivePopup", revivePopup.transform));
+            Set(squad, "_reviveComponent", Revive("squad", revivePopup.transform, true));
+            Listen(at, "squadReviveAllButton", squad.OnReviveAllButtonPressed);
+            GameObject rentBuy = Ui("rentBuyPopup", at);
+            Set(squad, "_rentBuyPopup", rentBuy);
+            Set(squad, "_closeRentBuyPopup", Btn("closeRentBuyPopup", rentBuy.transform));
+            SkuButton all = Ui("BuyAllSlots", rentBuy.transform).AddComponent<SkuButton>();
+            all.SkuType = MoneySkus.SKU_SQUAD_SLOT_UNLOCK_ALL;
+            Set(squad, "_buyAllSlotsButtonGO", all.gameObject);
+            Set(squad, "_buyAllSlotsButton", all.gameObject.AddComponent<Button>());
+            var slots = new System.Collections.Generic.List<SquadSlotButton>();
+            var rents = new System.Collections.Generic.List<GameObject>();
+            var buys = new System.Collections.Generic.List<GameObject>();
+            for (int i = 0; i < 4; i++)
             {
-                SquadSelectionComponent squad = Ui("SquadSelection", content).AddComponent<SquadSelectionComponent>();
-                Transform at = squad.transform;
-                Set(screen.GetComponent<SquadSelectionScreen>(), "_squadComponent", squad);
-                Set(squad, "_grid", Grid("SquadGrid", at));
-                Set(squad, "_squadReadyButton", Btn("squadPlayButton", at));
-                SquadComponentLayout[] layouts = Layouts(at);
-                Set(squad, "_layouts", layouts);
-                AddToSquadComponent add = Ui("AddToSquad", layouts[(int)SquadComponentState.Adding].visualObject.transform).AddComponent<AddToSquadComponent>();
-                Listen(add.transform, "confirmAddToSquadButton", add.OnAddButtonPressed);
-                Set(squad, "_addToSquadComponent", add);
-                GameObject revivePopup = Ui("squadRevivePopup", at);
-                revivePopup.AddComponent<RevivePopup>();
-                Set(squad, "_revivePopup", revivePopup);
-                Set(squad, "_closeRevivePopup", Btn("closeSquadRevivePopup", revivePopup.transform));
-                Set(squad, "_reviveComponent", Revive("squad", revivePopup.transform, true));
-                Listen(at, "squadReviveAllButton", squad.OnReviveAllButtonPressed);
-                GameObject rentBuy = Ui("rentBuyPopup", at);
-                Set(squad, "_rentBuyPopup", rentBuy);
-                Set(squad, "_closeRentBuyPopup", Btn("closeRentBuyPopup", rentBuy.transform));
-                SkuButton all = Ui("BuyAllSlots", rentBuy.transform).AddComponent<SkuButton>();
-                all.SkuType = MoneySkus.SKU_SQUAD_SLOT_UNLOCK_ALL;
-                Set(squad, "_buyAllSlotsButtonGO", all.gameObject);
-                Set(squad, "_buyAllSlotsButton", all.gameObject.AddComponent<Button>());
-                var slots = new System.Collections.Generic.List<SquadSlotButton>();
-                var rents = new System.Collections.Generic.List<GameObject>();
-                var buys = new System.Collections.Generic.List<GameObject>();
-                for (int i = 0; i < 4; i++)
-                {
-                    SquadSlotButton slot = Ui("SquadSlot" + i, at).AddComponent<SquadSlotButton>();
-                    Set(slot, "_selectButton", Btn("Slot" + i, slot.transform).gameObject.AddComponent<SquadSlotItem>());
-                    Set(slot, "_showButton", Btn("ShowSlot" + i, slot.transform));
-                    Set(slot, "_deleteButton", Btn("RemoveFromSlot" + i, slot.transform));
-                    Set(slot, "_rentBuyPopup", rentBuy);
-                    Set(slot, "_sku", i == 0 ? MoneySkus.SKU_SQUAD_SLOT2 : MoneySkus.SKU_SQUAD_SLOT2 + (i - 1));
-                    Transform offers = i == 0 ? slot.transform : rentBuy.transform;
-                    ItemButtom rent = Btn("RentSlot" + i, offers).gameObject.AddComponent<ItemButtom>();
-                    Set(rent, "_skuReference", i == 0 ? SkuItemType.None : SkuItemType.SquadSlotRent1 + (i - 1));
-                    Set(rent, "_costType", InventoryItemType.Gems);
-                    Set(slot, "_rentButton", rent);
-                    SkuButton buy = Ui("BuySlot" + i, offers).AddComponent<SkuButton>();
-                    buy.SkuType = i == 0 ? MoneySkus.SKU_SQUAD_SLOT2 : MoneySkus.SKU_SQUAD_SLOT2 + (i - 1);
-                    Set(slot, "_buyButton", buy);
-                    slots.Add(slot);
-                    if (i > 0) { rents.Add(rent.gameObject); buys.Add(buy.gameObject); }
-                    else { rent.gameObject.SetActive(false); buy.gameObject.SetActive(false); }
-                }
-                Set(squad, "_squadButtons", slots);
-                Set(squad, "_rentSingleSlotButtons", rents);
-                Set(squad, "_buySingleSlotButtons", buys);
-            });
+                SquadSlotButton slot = Ui("SquadSlot" + i, at).AddComponent<SquadSlotButton>();
+                Set(slot, "_selectButton", Btn("Slot" + i, slot.transform).gameObject.AddComponent<SquadSlotItem>());
+                Set(slot, "_showButton", Btn("ShowSlot" + i, slot.transform));
+                Set(slot, "_deleteButton", Btn("RemoveFromSlot" + i, slot.transform));
+                Set(slot, "_rentBuyPopup", rentBuy);
+                Set(slot, "_sku", i == 0 ? MoneySkus.SKU_SQUAD_SLOT2 : MoneySkus.SKU_SQUAD_SLOT2 + (i - 1));
+                Transform offers = i == 0 ? slot.transform : rentBuy.transform;
+                ItemButtom rent = Btn("RentSlot" + i, offers).gameObject.AddComponent<ItemButtom>();
+                Set(rent, "_skuReference", i == 0 ? SkuItemType.None : SkuItemType.SquadSlotRent1 + (i - 1));
+                Set(rent, "_costType", InventoryItemType.Gems);
+                Set(slot, "_rentButton", rent);
+                SkuButton buy = Ui("BuySlot" + i, offers).AddComponent<SkuButton>();
+                buy.SkuType = i == 0 ? MoneySkus.SKU_SQUAD_SLOT2 : MoneySkus.SKU_SQUAD_SLOT2 + (i - 1);
+                Set(slot, "_buyButton", buy);
+                slots.Add(slot);
+                if (i > 0) { rents.Add(rent.gameObject); buys.Add(buy.gameObject); }
+                else { rent.gameObject.SetActive(false); buy.gameObject.SetActive(false); }
+            }
+            Set(squad, "_squadButtons", slots);
+            Set(squad, "_rentSingleSlotButtons", rents);
+            Set(squad, "_buySingleSlotButtons", buys);
+            return squad;
         }
 
         /// <summary>Hero selection for the endless run: the grid, the play button and the revive popup of a dead hero.</summary>
         private static void Hero(Transform screen)
         {
-            Content(screen, content =>
-            {
-                HeroSelectionComponent hero = Ui("HeroSelection", content).AddComponent<HeroSelectionComponent>();
-                Transform at = hero.transform;
-                Set(screen.GetComponent<HeroSelectionScreen>(), "_heroComponent", hero);
-                Set(hero, "_grid", Grid("HeroGrid", at));
-                Set(hero, "_squadReadyButton", Btn("heroPlayButton", at));
-                Set(hero, "_layouts", Layouts(at));
-                GameObject revivePopup = Ui("heroRevivePopup", at);
-                revivePopup.AddComponent<RevivePopup>();
-                Set(hero, "_revivePopup", revivePopup);
-                Set(hero, "_closeRevivePopup", Btn("closeHeroRevivePopup", revivePopup.transform));
-                Set(hero, "_reviveComponent", Revive("hero", revivePopup.transform, false));
-                Listen(at, "heroReviveAllButton", hero.OnReviveAllButtonPressed);
-            });
+            Content(screen, content => Set(screen.GetComponent<HeroSelectionScreen>(), "_heroComponent", HeroComponent(content)));
+        }
+
+        /// <summary>The hero component (also on the InGame scene's hero screen).</summary>
+        private static HeroSelectionComponent HeroComponent(Transform content)
+        {
+            HeroSelectionComponent hero = Ui("HeroSelection", content).AddComponent<HeroSelectionComponent>();
+            Transform at = hero.transform;
+            Set(hero, "_grid", Grid("HeroGrid", at));
+            Set(hero, "_squadReadyButton", Btn("heroPlayButton", at));
+            Set(hero, "_layouts", Layouts(at));
+            GameObject revivePopup = Ui("heroRevivePopup", at);
+            revivePopup.AddComponent<RevivePopup>();
+            Set(hero, "_revivePopup", revivePopup);
+            Set(hero, "_closeRevivePopup", Btn("closeHeroRevivePopup", revivePopup.transform));
+            Set(hero, "_reviveComponent", Revive("hero", revivePopup.transform, false));
+            Listen(at, "heroReviveAllButton", hero.OnReviveAllButtonPressed);
+            return hero;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Animator and its companions (Unity engine, not available here): keeps parameter
 // state only; no state machine runs, so every state query reports the asked state as reached and finished.
+// The animation events that a scene registers (AddEvent) are sent after their time when their trigger is set.
 using System;
 using System.Collections.Generic;
 
@@ -38,9 +39,28 @@ namespace UnityEngine
 
 		public bool isInitialized { get { return gameObject != null && gameObject.activeInHierarchy; } }
 
-		public void SetTrigger(string name) { m_Triggers.Add(name); }
+		// Animation events of the clips the controller would play, registered by the host's scene: when a trigger is set,
+		// a bool turned on or a state played under that name, each function is sent to this object after its time. A list
+		// of (name, (time, function)), which Instantiate copies into a prefab's clones.
+		private List<KeyValuePair<string, KeyValuePair<float, string>>> m_Events;
+
+		public void AddEvent(string name, float time, string function)
+		{
+			if (m_Events == null) m_Events = new List<KeyValuePair<string, KeyValuePair<float, string>>>();
+			m_Events.Add(new KeyValuePair<string, KeyValuePair<float, string>>(name, new KeyValuePair<float, string>(time, function)));
+		}
+
+		private void Fire(string name)
+		{
+			if (m_Events == null || !m_Events.Exists(e => e.Key == name)) return;
+			AnimationEventPlayer player = gameObject.GetComponent<AnimationEventPlayer>() ?? gameObject.AddComponent<AnimationEventPlayer>();
+			foreach (KeyValuePair<string, KeyValuePair<float, string>> e in m_Events)
+				if (e.Key == name) player.Pending.Add(new KeyValuePair<float, string>(Time.time + e.Value.Key, e.Value.Value));
+		}
+
+		public void SetTrigger(string name) { m_Triggers.Add(name); Fire(name); }
 		public void ResetTrigger(string name) { m_Triggers.Remove(name); }
-		public void SetBool(string name, bool value) { m_Bools[name] = value; }
+		public void SetBool(string name, bool value) { m_Bools[name] = value; if (value) Fire(name); }
 		public bool GetBool(string name) { bool v; return m_Bools.TryGetValue(name, out v) && v; }
 		public void SetInteger(string name, int value) { m_Ints[name] = value; }
 		public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
@@ -49,7 +69,7 @@ namespace UnityEngine
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-		public void Play(string stateName, int layer, float normalizedTime) { }
+		public void Play(string stateName, int layer, float normalizedTime) { Fire(stateName); }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
 
@@ -59,6 +79,22 @@ namespace UnityEngine
 			m_Ints.Clear();
 			m_Bools.Clear();
 			m_Triggers.Clear();
+		}
+	}
+
+	// Sends an animator's due animation events while its object is active, as the playing clip would.
+	public sealed class AnimationEventPlayer : MonoBehaviour
+	{
+		internal readonly List<KeyValuePair<float, string>> Pending = new List<KeyValuePair<float, string>>();
+
+		private void Update()
+		{
+			foreach (KeyValuePair<float, string> e in Pending.ToArray())
+			{
+				if (e.Key > Time.time) continue;
+				Pending.Remove(e);
+				SendMessage(e.Value, null, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 	}
 }

@@ -1,0 +1,279 @@
+using System.Linq;
+using Monetization;
+using Rays;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The board's elements in an endless run: bombs, pickups on cells, power-ups; then the rules they rest on.</summary>
+    public class InGameElementsTests : GameRun
+    {
+        private static GameManager Run { get { return GameManager.Instance; } }
+        private static MainCharacter Hero { get { return GameManager.Instance.Character; } }
+        private RowHandler _startRow;
+
+        /// <summary>The main menu's play button starts the run; then the random bombs stop and (unless moving) the board holds still.</summary>
+        private void StartEndless(bool moving = false)
+        {
+            for (int i = 0; i < 20 && !(MenusController.Instance != null && MenusController.Instance.CurrentState.GetStateName() == "MainMenuState"); i++) EngineLoop.Run(1f);
+            EngineLoop.Run(1f);
+            Assert.True(Host.Player.Tap("playButton"));
+            for (int i = 0; i < 20 && SceneManager.GetActiveScene().name != "InGame"; i++) EngineLoop.Run(0.5f);
+            EngineLoop.Run(0.5f);
+            Run.disableBombs = true;
+            Run.disableGridMovement = !moving;
+            _startRow = Hero.CurrentCell.transform.parent.GetComponent<RowHandler>();
+        }
+
+        /// <summary>The cell at column of the hero's starting row (it starts in column 2), or of the row at offset from it (- toward the border).</summary>
+        private HitAreaScript Cell(int column, int rowOffset = 0)
+        {
+            RowHandler[] rows = Object.FindObjectsOfType<RowHandler>().OrderBy(r => -r.transform.position.z).ToArray();
+            return rows[System.Array.IndexOf(rows, _startRow) + rowOffset].GetHitArea(column);
+        }
+
+        private static void Step(HitAreaScript cell) { Assert.True(Host.Player.Tap(cell.name)); EngineLoop.Run(0.2f); }
+
+        private static BombScript Bomb(SingleCellElement bomb) { bomb.PlaceElement(); return (BombScript)bomb; }
+
+        private static bool PoppedUp(string text) { return Object.FindObjectsOfType<TextPopUp>().Any(p => p.GetComponentInChildren<Text>().text.Contains(text)); }
+
+        [Fact]
+        public void BombFusesLandsThenItsLineBreaksTheBushAndTheHeroStepsOutForACloseOne()
+        {
+            StartEndless();
+            _startRow.SpawnTree(Hero.CurrentCell.MatrixY, 0);
+            BombScript bomb = Bomb(Cell(1).SpawnBombHorizontal(1, true));
+            EngineLoop.Run(1.5f);
+            Assert.True(bomb.Landed && bomb.IsActive);
+            int score = ScoreManager.Instance.GetPoints();
+            while (!Cell(1).IsDangerous) EngineLoop.Step(1f / 60f);
+            HitAreaScript left = Hero.CurrentCell;
+            Assert.True(Host.Player.Tap(Cell(2, -1).name));
+            EngineLoop.Run(0.1f);
+            Assert.True(left.IsDangerous);
+            Assert.True(Cell(0).IsSafe);
+            Assert.False(Cell(1).HasBomb);
+            Assert.False(Run.CharacterDead);
+            Assert.True(PoppedUp(LocalizationManager.Instance.GetTranslation("CLOSE_ONE")));
+            Assert.True(ScoreManager.Instance.GetPoints() > score);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void InAMissionABlastOnTheHeroBringsOnTheNextSquadMember()
+        {
+            for (int i = 0; i < 20 && MenusController.Instance == null; i++) EngineLoop.Run(1f);
+            EngineLoop.Run(2f);
+            foreach (string id in new[] { "rc1", "rc2" }) GameData.currentGameData.UnlockCharacter(id);
+            GameData.currentGameData.SquadSlots[0].AssignCharacter("rc1");
+            GameData.currentGameData.SquadSlots[1].AssignCharacter("rc2");
+            GameManager.currentGameMode = GameMode.MissionEasy;
+            SceneManager.LoadScene("InGame");
+            EngineLoop.Run(1f);
+            Run.disableBombs = true;
+            Assert.Equal("rc1", Hero.CurrentCharacterId);
+            Bomb(Hero.CurrentCell.SpawnBombThreeByThree(1, true));
+            EngineLoop.Run(5f);
+            Assert.False(Run.CharacterDead);
+            Assert.Equal("rc2", Hero.CurrentCharacterId);
+            Assert.False(GameData.currentGameData.GetCharacterAliveData("rc1").IsAlive);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void PickupsOnCellsAreTakenByStepping_HolesAndWallsAreNotEntered()
+        {
+            StartEndless();
+            int row = Hero.CurrentCell.MatrixY;
+            Cell(1).SpawnCoin(CoinValues.HighValue, true);
+            Cell(3).SpawnGem();
+            Cell(2, 1).SpawnKey();
+            _startRow.SpawnHole(row, 0);
+            _startRow.SpawnWall(row, 4, false);
+            Assert.True(Cell(0, -1).SpawnSign(150));
+            EngineLoop.Run(1f);
+            Assert.Contains("150", Cell(0, -1).GetComponentInChildren<SignScript>().GetComponentInChildren<Text>().text);
+
+            Step(Cell(1));
+            Assert.Equal(3, Run.GetCoinsObtained());
+            Assert.Equal("3", Find("endlessCoinsText").GetComponent<Text>().text);
+            Assert.False(Cell(1).HasCoin());
+            Step(Cell(0));
+            Assert.NotSame(Cell(0), Hero.CurrentCell);
+            Step(Cell(3));
+            Assert.False(Cell(3).HasGem());
+            Assert.True(PoppedUp("+1"));
+            Step(Cell(4));
+            Assert.NotSame(Cell(4), Hero.CurrentCell);
+            Assert.False(Cell(2, 1).IsFree);
+            Step(Cell(2, 1));
+            Assert.True(Cell(2, 1).IsFree);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void PlatesGiveGoldBombsThatRainCoins_FrozenBombsAndWalls()
+        {
+            StartEndless();
+            Cell(1).SpawnPowerupCoins();
+            Step(Cell(1));
+            Assert.True(CoinCountdownLogic.Instance.CoinsActive);
+            BombScript gold = Bomb(Cell(3, -2).SpawnBombThreeByThree(1, true));
+            Assert.True(gold.IsGoldBomb);
+            EngineLoop.Run(4f);
+            Assert.False(gold.IsActive);
+            Assert.True(Cell(3, -2).HasCoin() && Cell(4, -1).HasCoin());
+            Assert.False(Run.CharacterDead);
+            EngineLoop.Run(2f);
+            Assert.False(CoinCountdownLogic.Instance.CoinsActive);
+
+            BombScript bomb = Bomb(Cell(4, 1).SpawnBombVertical(1, true));
+            EngineLoop.Run(1.5f);
+            Cell(0).SpawnPowerupFreeze();
+            Step(Cell(0));
+            Assert.True(FreezeCountdownLogic.Instance.IsActive);
+            EngineLoop.Run(4f);
+            Assert.True(bomb.IsActive && Cell(4, 1).HasBomb);
+
+            int walls = Object.FindObjectsOfType<WallScript>().Count(w => w.HitArea != null);
+            Cell(1).SpawnPowerupWalls();
+            Step(Cell(1));
+            Assert.True(Object.FindObjectsOfType<WallScript>().Count(w => w.HitArea != null) > walls);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void OrbsGiveAShield_ThreeCubezillasMakeTheHeroGiantUntilABlastHitsIt()
+        {
+            StartEndless();
+            Cell(1).SpawnShield();
+            Step(Cell(1));
+            Assert.Equal(1, Hero.Gear.ShieldsNumber);
+            Assert.NotNull(Hero.VisualCharacterReference.GetComponentInChildren<ShieldPowerUp>());
+
+            foreach (int column in new[] { 2, 3, 4 }) Cell(column, 1).SpawnPowerupCubezilla();
+            foreach (int column in new[] { 2, 3, 4 }) Step(Cell(column, 1));
+            Assert.True(CubezillaLogicManager.Instance.IsActive);
+            Assert.True(Hero.OnCubezillaMode);
+            Bomb(Hero.CurrentCell.SpawnBombCross(1, true));
+            EngineLoop.Run(4f);
+            Assert.False(Run.CharacterDead);
+            Assert.False(Hero.OnCubezillaMode);
+            Assert.Equal(1, Hero.Gear.ShieldsNumber);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ThreeSpeedOrbsBoostTheHeroOverTheBoardUntilItLands()
+        {
+            StartEndless();
+            Run.disableDeath = true;
+            foreach (int column in new[] { 1, 0 }) Cell(column).SpawnPowerupSpeed();
+            Cell(0, -1).SpawnPowerupSpeed();
+            foreach (HitAreaScript cell in new[] { Cell(1), Cell(0), Cell(0, -1) }) Step(cell);
+            Assert.True(Run.IsBoosting);
+            Assert.True(SpeedBoostLogicManager.Instance.IsActive);
+            Run.disableGridMovement = false;
+            EngineLoop.Run(12f);
+            Assert.False(Run.IsBoosting);
+            Assert.Same(Hero.CurrentCell.transform, Hero.transform.parent);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void PowerUpsComeFromTheDeckWhileTheBoardMoves()
+        {
+            StartEndless(true);
+            Run.disableDeath = true;
+            bool grabbed = false;
+            Callback taken = () => grabbed = true;
+            Messenger.AddListener(DodgeEventType.GrabbedPowerup, taken);
+            try { EngineLoop.Run(20f); }
+            finally { Messenger.RemoveListener(DodgeEventType.GrabbedPowerup, taken); }
+            Assert.True(grabbed || Object.FindObjectsOfType<PowerUpScript>().Any(p => p.HitArea != null));
+        }
+
+        /// <summary>A hero whose banner shows after a coin: each banner colour gives its power (the magnet pulls the coins in).</summary>
+        [Theory, InlineData(BannerType.Green), InlineData(BannerType.Blue), InlineData(BannerType.Red)]
+        public void ABannerOnCoinsTriggersItsPower(BannerType banner)
+        {
+            for (int i = 0; i < 20 && MenusController.Instance == null; i++) EngineLoop.Run(1f);
+            Characters.CharacterData hero = CharactersDataSet.Instance.GetCharacter("base");
+            try
+            {
+                hero.actionOnCoinCollectionEnable = true;
+                hero.actionOnCoinCollectionBanner = banner;
+                hero.actionCoinsRequirement = 1;
+                StartEndless();
+                Cell(1).SpawnCoin(CoinValues.LowValue, true);
+                Step(Cell(1));
+                Assert.True(Run.GamePausedByBanner);
+                EngineLoop.Run(1f);
+                Assert.False(Run.GamePausedByBanner);
+                Assert.True(banner == BannerType.Green ? MagnetCountdownLogic.Instance.IsActive
+                    : banner == BannerType.Blue ? InvulnerableCountdownLogic.Instance.IsActive && Hero.Gear.Invulnerable : TimeFreezeCountdownLogic.Instance.IsActive);
+                Cell(4, 1).SpawnCoin(CoinValues.LowValue, true);
+                EngineLoop.Run(1f);
+                Assert.Equal(banner == BannerType.Green ? 2 : 1, Run.GetCoinsObtained());
+            }
+            finally { hero.actionOnCoinCollectionEnable = false; hero.actionOnCoinCollectionBanner = BannerType.None; hero.actionCoinsRequirement = 100; }
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ACommonHeroBuysShieldsBeforeTheRun_NotWithoutTheGems()
+        {
+            for (int i = 0; i < 20 && MenusController.Instance == null; i++) EngineLoop.Run(1f);
+            EngineLoop.Run(2f);
+            GameData.currentGameData.UnlockCharacter("rc1");
+            GameData.currentGameData.SelectedCharacterId = "rc1";
+            InventoryController.Instance.UpdateInventory(100, InventoryItemType.Coins, "", "", false);
+            StartEndless();
+            Assert.Equal("rc1", Hero.CurrentCharacterId);
+            int gems = GameData.currentGameData.GemsBalance;
+            Assert.True(Host.Player.Tap("EndlessBuyShields1"));
+            Assert.Equal(0, Hero.Gear.ShieldsNumber);
+            InventoryController.Instance.UpdateInventory(100, InventoryItemType.Gems, "", "", false);
+            Assert.True(Host.Player.Tap("EndlessBuyShields1"));
+            Assert.Equal(1, Hero.Gear.ShieldsNumber);
+            Assert.Equal(gems + 100 - 50, GameData.currentGameData.GemsBalance);
+        }
+
+        // The rules the jobs rest on.
+
+        [Theory, InlineData(false), InlineData(true)]
+        public void ABlastOnTheHerosCellUsesUpTheShieldElseKillsTheHero(bool shield)
+        {
+            StartEndless();
+            if (shield) { Hero.Gear.AddShield(); Hero.Gear.ActivateShield(); }
+            Bomb(Hero.CurrentCell.SpawnBombThreeByThree(1, true));
+            EngineLoop.Run(5f);
+            Assert.Equal(!shield, Run.CharacterDead);
+            Assert.Equal(0, Hero.Gear.ShieldsNumber);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void CoinsOfTheRunAreAddedToTheBalanceWhenItEndsAndSaved()
+        {
+            StartEndless();
+            int balance = GameData.currentGameData.CoinsBalance;
+            Cell(1).SpawnCoin(CoinValues.MidValue, true);
+            Step(Cell(1));
+            Assert.Equal(balance, GameData.currentGameData.CoinsBalance);
+            Hero.OnBombHit(true);
+            EngineLoop.Run(2f);
+            Assert.True(Host.Player.Tap("continueCancelButton"));
+            Assert.Equal(balance + 2, GameData.currentGameData.CoinsBalance);
+            EngineLoop.Run(1f);
+            int saved = GameData.currentGameData.CoinsBalance;
+            Restart();
+            for (int i = 0; i < 20 && !(MenusController.Instance != null && MenusController.Instance.CurrentState.GetStateName() == "MainMenuState"); i++) EngineLoop.Run(1f);
+            Assert.Equal(saved, GameData.currentGameData.CoinsBalance);
+        }
+    }
+}
