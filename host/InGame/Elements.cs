@@ -60,7 +60,8 @@ namespace Host
             Set(cell, "_blueExplosionEffectPrefab", Explosion("BlueExplosion"));
 
             // Pooled objects wait at the pool, away from the board, as the pool that PoolManager makes itself is placed.
-            root.GetComponentInChildren<PoolManager>(true).transform.position = Vector3.one * 200f;
+            PoolManager pool = root.GetComponentInChildren<PoolManager>(true);
+            if (pool != null) pool.transform.position = Vector3.one * 200f;
             PoolTemplates(root);
             PowerUps(root);
         }
@@ -202,7 +203,10 @@ namespace Host
             })
             {
                 EffectPoolObject effect = Set(Child(key.ToString(), pool).AddComponent<EffectPoolObject>(), "_poolKey", key);
-                Set(effect, "_animator", effect.gameObject.AddComponent<Animator>());
+                // Its clip, started on activation, ends by handing the effect back to the pool.
+                Animator animator = effect.gameObject.AddComponent<Animator>();
+                animator.AddEvent("Activate", 1f, "ReturnToPool");
+                Set(effect, "_animator", animator);
             }
             foreach (PoolableObjectType key in new[] { PoolableObjectType.TextPopUp, PoolableObjectType.CubezillaTextPopUp })
             {
@@ -247,9 +251,9 @@ namespace Host
 
             // UniqueEffectsManager hides its own object outside the endless run, so it sits on an object of its own, with its banners.
             UniqueEffectsManager manager = root.GetComponentInChildren<UniqueEffectsManager>(true);
-            if (manager.GetComponents<Component>().Length > 2)
+            if (manager == null || manager.GetComponents<Component>().Length > 2)
             {
-                UnityEngine.Object.DestroyImmediate(manager);
+                if (manager != null) UnityEngine.Object.DestroyImmediate(manager);
                 manager = Child("UniqueEffectsManager", root.transform).AddComponent<UniqueEffectsManager>();
             }
             Transform effects = manager.transform;

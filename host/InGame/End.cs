@@ -21,10 +21,14 @@ namespace Host
             // The in-game hero (endless restart) and squad (mission retry) screens, each with its quit button.
             HeroIngameScreen hero = Ui("HeroIngameScreen", canvas).AddComponent<HeroIngameScreen>();
             HeroSelectionComponent heroes = HeroComponent(Box(hero));
-            Set(heroes, "_ingameOption", Listen(Ui("ingameOption", heroes.transform).transform, "heroQuitButton", heroes.OnQuitComponentButtonPressed).transform.parent.gameObject);
+            GameObject quit = Ui("ingameOption", heroes.transform);
+            Listen(quit.transform, "heroQuitButton", heroes.OnQuitComponentButtonPressed);
+            Set(heroes, "_ingameOption", quit);
             SquadIngameScreen squad = Ui("SquadIngameScreen", canvas).AddComponent<SquadIngameScreen>();
             SquadSelectionComponent squads = SquadComponent(Box(squad));
-            Set(squads, "_ingameOption", Listen(Ui("ingameOption", squads.transform).transform, "squadQuitButton", squads.OnQuitComponentButtonPressed).transform.parent.gameObject);
+            quit = Ui("ingameOption", squads.transform);
+            Listen(quit.transform, "squadQuitButton", squads.OnQuitComponentButtonPressed);
+            Set(squads, "_ingameOption", quit);
             Set(squad, "_squadComponent", squads);
             Set(hero, "_heroComponent", heroes);
             Set(over, "_heroScreen", hero);

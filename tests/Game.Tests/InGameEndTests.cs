@@ -83,8 +83,12 @@ namespace Game.Tests
 
             Tap("heroPlayButton");
             Assert.True(Run.GameInProgress);
-            Assert.Equal(coins + 55, Data.CoinsBalance);
             Assert.Empty(EngineLoop.Exceptions);
+            // Records and payout are saved.
+            Restart();
+            EngineLoop.Run(10f);
+            Assert.Equal(score, Data.MaxScore);
+            Assert.Equal(coins + 55, Data.CoinsBalance);
         }
 
         [Fact]
@@ -223,22 +227,23 @@ namespace Game.Tests
         {
             Play();
             EngineLoop.Run(10f);
-            Transform water = Find("WaterSystem").transform;
-            Assert.NotEqual(0f, water.GetChild(0).localPosition.z);
+            Assert.NotEqual(0f, Find("WaterSystem").transform.GetChild(0).localPosition.z);
             Assert.True(Active("WaterGrass"));
-            GameObject grass = Find("GrassModel0").transform.parent.gameObject;
-            Assert.Single(new[] { "GrassModel0", "GrassModel1" }.Where(m => grass.transform.Find(m).gameObject.activeSelf));
-            Assert.Empty(EngineLoop.Exceptions);
+            Transform grass = Find("GrassModel0").transform.parent;
+            Assert.Single(new[] { "GrassModel0", "GrassModel1" }.Where(m => grass.Find(m).gameObject.activeSelf));
+            Assert.NotNull(VignetteScript.Instance);
 
-            foreach (GameMode mode in new[] { GameMode.MissionEasy, GameMode.MissionMedium, GameMode.MissionHard })
-            {
-                Run.StartMode(mode);
-                EngineLoop.Run(5f);
-            }
+            Run.StartMode(GameMode.MissionEasy);
+            EngineLoop.Run(3f);
+            Assert.NotNull(Find("TileDesert(Clone)").GetComponent<SpriteRenderer>().sprite);
+            Run.StartMode(GameMode.MissionHard);
+            EngineLoop.Run(3f);
             for (int i = 0; i < 3; i++) Run.OnKeyCollected();
             EngineLoop.Run(3f);
             Assert.True(Active("clearedBackgroundLava"));
             Assert.True(Active("clearedTileLava"));
+            // The post-processing stand-in draws nothing, so nothing asks the game's material factory for its materials here.
+            using (var factory = new UnityEngine.PostProcessing.MaterialFactory()) Assert.Same(factory.Get("Hidden/Post FX/Uber Shader"), factory.Get("Hidden/Post FX/Uber Shader"));
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

@@ -290,7 +290,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the loop's state (for a fresh start in tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in LiveObjects()) if (go.transform.parent == null) DestroyNow(go);
+            // OnDisable/OnDestroy may make new objects (a lazy singleton): destroy again until none is left.
+            for (int pass = 0; pass < 5 && LiveObjects().Any(); pass++)
+                foreach (GameObject go in LiveObjects()) if (go.transform.parent == null) DestroyNow(go);
             s_objects.Clear(); s_coroutines.Clear(); s_toDestroy.Clear(); Exceptions.Clear();
             SceneManager.ResetState();
             Time.ResetState();
