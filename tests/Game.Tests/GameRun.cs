@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -17,18 +18,35 @@ namespace Game.Tests
         protected GameRun()
         {
             EngineLoop.Reset();
-            ForgetSubscribers();
+            FreshStatics();
             Host.Player.Start(DataPath);
         }
 
-        /// <summary>Empties what a fresh process starts without: the game's static event subscriptions.</summary>
-        private static void ForgetSubscribers()
+        private static readonly List<KeyValuePair<FieldInfo, object>> s_freshStatics = new List<KeyValuePair<FieldInfo, object>>();
+
+        /// <summary>The game's static fields as a fresh process has them, taken before any test runs the game.</summary>
+        static GameRun()
         {
             foreach (Type t in typeof(GameManager).Assembly.GetTypes())
                 if (!t.IsGenericTypeDefinition)
-                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                        if (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsInitOnly) f.SetValue(null, null);
-            ((IDictionary)typeof(Messenger).GetField("_eventTable", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral)
+                        {
+                            object v = f.GetValue(null);
+                            s_freshStatics.Add(new KeyValuePair<FieldInfo, object>(f, v is ICollection c && !(v is Array) ? new ArrayList(c) : v));
+                        }
+        }
+
+        /// <summary>Puts the game's static fields (subscriptions, flags, lists) back as a fresh process starts with them.</summary>
+        private static void FreshStatics()
+        {
+            foreach (KeyValuePair<FieldInfo, object> fresh in s_freshStatics)
+            {
+                object now = fresh.Key.GetValue(null);
+                if (fresh.Value is ArrayList items && now is IList list) { list.Clear(); foreach (object i in items) list.Add(i); }
+                else if (fresh.Value is ArrayList entries && now is IDictionary map) { map.Clear(); foreach (DictionaryEntry e in entries) map[e.Key] = e.Value; }
+                else if (!fresh.Key.IsInitOnly) fresh.Key.SetValue(null, fresh.Value);
+            }
         }
 
         /// <summary>Quits and starts the player again on the same data folder.</summary>
