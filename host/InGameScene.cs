@@ -39,7 +39,6 @@ namespace Host
             managers.AddComponent<EnemySpawnLogic>();
             managers.AddComponent<PowerupSpawnLogic>();
             managers.AddComponent<ShieldSpawnLogic>();
-            managers.AddComponent<UniqueEffectsManager>();
 
             GameObject environment = Child("EnvironmentController", root.transform);
             EnvironmentFloor floor = Child("EnvironmentFloor", environment.transform).AddComponent<EnvironmentFloor>();

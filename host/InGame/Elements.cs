@@ -250,12 +250,7 @@ namespace Host
             }).ToArray());
 
             // UniqueEffectsManager hides its own object outside the endless run, so it sits on an object of its own, with its banners.
-            UniqueEffectsManager manager = root.GetComponentInChildren<UniqueEffectsManager>(true);
-            if (manager == null || manager.GetComponents<Component>().Length > 2)
-            {
-                if (manager != null) UnityEngine.Object.DestroyImmediate(manager);
-                manager = Child("UniqueEffectsManager", root.transform).AddComponent<UniqueEffectsManager>();
-            }
+            UniqueEffectsManager manager = Child("UniqueEffectsManager", root.transform).AddComponent<UniqueEffectsManager>();
             Transform effects = manager.transform;
             foreach (var banner in new[] { (BannerType.Red, UniqueEffectActionType.FreezeTime), (BannerType.Green, UniqueEffectActionType.MagnetTrigger), (BannerType.Blue, UniqueEffectActionType.InvincibilityTrigger) })
             {

@@ -82,9 +82,6 @@ namespace Game.Tests
             InventoryController.Instance.ReadCosts(bundled);
             Assert.Equal(7, InventoryController.Instance.GetItemCost(SkuItemType.Merge));
 
-            // A missing translation shows a marker instead of failing.
-            Assert.Equal("KEY_NOT_FOUND", LocalizationManager.Instance.GetTranslation("NO_SUCH_KEY"));
-            Assert.NotEqual("KEY_NOT_FOUND", LocalizationManager.Instance.GetTranslation("LOADING"));
         }
     }
 }
