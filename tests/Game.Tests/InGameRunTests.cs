@@ -39,6 +39,12 @@ namespace Game.Tests
 
         private static bool Active(string name) { GameObject go = Find(name); return go != null && go.activeInHierarchy; }
 
+        /// <summary>The clip the music player plays (J21: the music follows the mode).</summary>
+        private static string Music()
+        {
+            return Rays.AudioManager.Instance.GetComponents<AudioSource>().Single(s => s.isPlaying && s.loop).clip.name;
+        }
+
         [Fact]
         public void EndlessRunStartsFromPlayWithTheSelectedHeroAndTheHud()
         {
@@ -50,6 +56,7 @@ namespace Game.Tests
             Assert.True(Active("endlessContainer"));
             Assert.False(Active("missionContainer"));
             Assert.Equal("0", Find("endlessCoinsText").GetComponent<Text>().text);
+            Assert.Equal("endlessMusic", Music());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -71,6 +78,7 @@ namespace Game.Tests
             Assert.False(Active("endlessContainer"));
             Assert.True(Find("SquadMember0/characterImage").GetComponent<Image>().enabled);
             Assert.False(Find("SquadMember1/characterImage").GetComponent<Image>().enabled);
+            Assert.Equal("commonMissionMusic", Music());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
