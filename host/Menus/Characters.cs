@@ -241,7 +241,7 @@ namespace Host
             Set(revive, "_reviveButton", Ui(prefix + "ReviveButton", revive.transform).AddComponent<PurchaseButton>());
             Set(revive, "_connectButton", Btn(prefix + "ConnectButton", revive.transform).gameObject.AddComponent<ConnectToBackendButton>());
             if (addButton) Set(revive, "_addToSquadButton", Btn(prefix + "AddToSquadButton", revive.transform));
-            else LeftEmpty(revive, "_addToSquadButton");
+            else EngineLoop.LeaveEmpty(revive, "_addToSquadButton");
             return revive;
         }
 
@@ -366,17 +366,6 @@ namespace Host
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                         if (PerOwner.Contains(f.FieldType) && f.GetValue(owner) == null)
                             f.SetValue(owner, Ui(f.Name.TrimStart('_'), owner.transform).AddComponent(f.FieldType));
-        }
-
-        /// <summary>
-        /// Reference fields that the scene leaves empty on purpose (the engine's filling would fill them): cleared once
-        /// the scene is built.
-        /// </summary>
-        private static void LeftEmpty(Component owner, string field)
-        {
-            UnityEngine.Events.UnityAction<UnityEngine.SceneManagement.Scene, UnityEngine.SceneManagement.LoadSceneMode> clear = null;
-            clear = (scene, mode) => { UnityEngine.SceneManagement.SceneManager.sceneLoaded -= clear; if (owner != null) Set(owner, field, null); };
-            UnityEngine.SceneManagement.SceneManager.sceneLoaded += clear;
         }
 
         private static Button Btn(string name, Transform parent) { return Ui(name, parent).AddComponent<Button>(); }

@@ -346,6 +346,11 @@ namespace UnityEngine
 
         private static string PlaceholderName(FieldInfo f) { return f.Name.TrimStart('_'); }
 
+        private static readonly HashSet<KeyValuePair<Component, string>> s_leftEmpty = new HashSet<KeyValuePair<Component, string>>();
+
+        /// <summary>A field that the scene leaves unassigned on purpose: the filler passes it over.</summary>
+        public static void LeaveEmpty(Component owner, string field) { s_leftEmpty.Add(new KeyValuePair<Component, string>(owner, field)); }
+
         /// <summary>
         /// Fills, like Unity's deserializer, each serialized field of the game's components under root that was
         /// left unassigned: a game component type gets the scene's own instance of that type (one the scene built),
@@ -363,6 +368,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in SerializedFields(c.GetType(), false))
                 {
                     if (!(f.GetValue(c) is null) && !(f.GetValue(c) is Object o && o == null)) continue;
+                    if (s_leftEmpty.Contains(new KeyValuePair<Component, string>(c, f.Name))) continue;
                     Type ft = f.FieldType;
                     if (ft == typeof(GameObject))
                     {
@@ -468,7 +474,7 @@ namespace UnityEngine
                 s_sceneInstances = new HashSet<Component>(made.SelectMany(g => g.components));
                 foreach (GameObject g in made.Where(g => g.transform.parent == null).ToList()) FillTree(g);
             }
-            finally { s_sceneInstances = null; s_suppress--; }
+            finally { s_sceneInstances = null; s_leftEmpty.Clear(); s_suppress--; }
             foreach (GameObject g in roots().ToList()) RefreshActivation(g);
         }
 
