@@ -10,7 +10,6 @@ namespace Game.Tests
     /// <summary>Boot, save and load, localization, navigation, options and the daily free coins, from the start.</summary>
     public class BootTests : GameRun
     {
-        private static string State { get { return MenusController.Instance.CurrentState.GetStateName(); } }
         private static string Text(string name) { return Find(name).GetComponent<Text>().text; }
         private static GameData Data { get { return GameData.currentGameData; } }
 

@@ -14,18 +14,13 @@ namespace Game.Tests
     public class CharactersTests : GameRun
     {
         private static GameData Data { get { return GameData.currentGameData; } }
-        private static string State { get { return MenusController.Instance.CurrentState.GetStateName(); } }
 
         private void ToMainMenu()
         {
-            for (int i = 0; i < 20 && !(MenusController.Instance != null && State == "MainMenuState"); i++) EngineLoop.Run(1f);
+            WaitForMainMenu();
             EngineLoop.Run(1f);
         }
 
-        private static void Tap(params string[] names)
-        {
-            foreach (string n in names) { Assert.True(Host.Player.Tap(n), "no " + n); EngineLoop.Run(0.5f); }
-        }
 
         private static void Own(string id, int cards) { for (int i = 0; i < cards; i++) Data.UnlockCharacter(id); }
         private static void Coins(int amount) { InventoryController.Instance.UpdateInventory(amount, InventoryItemType.Coins, "", "", false); }

@@ -58,6 +58,20 @@ namespace Game.Tests
         }
 
         protected static GameObject Find(string name) { return GameObject.Find(name); }
+        protected static bool Active(string name) { GameObject go = Find(name); return go != null && go.activeInHierarchy; }
+        protected static string State { get { return MenusController.Instance.CurrentState.GetStateName(); } }
+
+        /// <summary>Steps the boot until the menus show the main menu (20 s at most).</summary>
+        protected static void WaitForMainMenu()
+        {
+            for (int i = 0; i < 20 && !(MenusController.Instance != null && State == MainMenuState.STATE_NAME); i++) EngineLoop.Run(1f);
+        }
+
+        /// <summary>Taps each object in turn, half a second apart.</summary>
+        protected static void Tap(params string[] names)
+        {
+            foreach (string n in names) { Assert.True(Host.Player.Tap(n), "no " + n); EngineLoop.Run(0.5f); }
+        }
 
         public void Dispose()
         {

@@ -14,18 +14,13 @@ namespace Game.Tests
     {
         private static GameData Data { get { return GameData.currentGameData; } }
         private static GameManager Run { get { return GameManager.Instance; } }
-        private static string State { get { return MenusController.Instance.CurrentState.GetStateName(); } }
 
         public InGameEndTests()
         {
-            for (int i = 0; i < 20 && !(MenusController.Instance != null && State == "MainMenuState"); i++) EngineLoop.Run(1f);
+            WaitForMainMenu();
             Host.Player.Tap("skipButton");
         }
 
-        private static void Tap(params string[] names)
-        {
-            foreach (string n in names) { Assert.True(Host.Player.Tap(n), "no " + n); EngineLoop.Run(0.5f); }
-        }
 
         private static void Wait(string scene)
         {
@@ -49,7 +44,6 @@ namespace Game.Tests
             EngineLoop.Run(2f);
         }
 
-        private static bool Active(string name) { GameObject go = Find(name); return go != null && go.activeInHierarchy; }
         private static string Text(string name) { return Find(name).GetComponent<Text>().text; }
         private static void Gems(int amount) { InventoryController.Instance.UpdateInventory(amount, InventoryItemType.Gems, "", "", false); }
 

@@ -15,14 +15,10 @@ namespace Game.Tests
 
         private void ToMainMenu()
         {
-            for (int i = 0; i < 20 && !(MenusController.Instance != null && MenusController.Instance.CurrentState.GetStateName() == "MainMenuState"); i++) EngineLoop.Run(1f);
+            WaitForMainMenu();
             EngineLoop.Run(1f);
         }
 
-        private static void Tap(params string[] names)
-        {
-            foreach (string n in names) { Assert.True(Host.Player.Tap(n), "no " + n); EngineLoop.Run(0.5f); }
-        }
 
         private static void ToInGame()
         {
@@ -37,7 +33,6 @@ namespace Game.Tests
             ToInGame();
         }
 
-        private static bool Active(string name) { GameObject go = Find(name); return go != null && go.activeInHierarchy; }
 
         /// <summary>The clip the music player plays (J21: the music follows the mode).</summary>
         private static string Music()

@@ -15,7 +15,7 @@ namespace Game.Tests
 
         private static string Text(string path) { return Find(path).GetComponent<Text>().text; }
 
-        private static void Tap(params string[] names)
+        private static new void Tap(params string[] names)
         {
             foreach (string name in names) Assert.True(Host.Player.Tap(name), name);
         }
@@ -23,7 +23,7 @@ namespace Game.Tests
         /// <summary>Runs the boot until the main menu shows.</summary>
         private static void Boot()
         {
-            for (int i = 0; i < 20 && !(MenusController.Instance != null && MenusController.Instance.CurrentState.GetStateName() == MainMenuState.STATE_NAME); i++) EngineLoop.Run(1f);
+            WaitForMainMenu();
             Assert.NotNull(Find("MainMenuScreen/contentPanel"));
         }
 
