@@ -24,6 +24,10 @@ public class GameManager : MonoBehaviour
     private const int COIN_RAIN_AMOUNT = 10;
     private const int WALLS_PER_POWERUP = 4;
     private const float COINS_ROW_PROBABILITY = 0.5f;
+    private const float TREES_ROW_PROBABILITY = 0.05f;
+    private const float ICE_CUBES_ROW_PROBABILITY = 0.02f;
+    // The orbs a mega power-up's sequence counts (NEEDED_COUNTER of its manager).
+    private const int MEGA_POWERUP_ORBS = 3;
     private const float BOOST_UNITS_PER_SECOND = 25f;
     private const float DEATH_SEQUENCE_TIME = 1.5f;
     private const float CONTINUE_OFFER_TIME = 5f;
@@ -206,7 +210,13 @@ public class GameManager : MonoBehaviour
         {
             CubezillaLogicManager.Instance.AddOberver(OnCubezillaStateChanged);
         }
+        Messenger.AddListener(DodgeEventType.ExitGameToMainMenu, OnExitToMainMenu);
         StartMode(currentGameMode);
+    }
+
+    private void OnDestroy()
+    {
+        Messenger.RemoveListener(DodgeEventType.ExitGameToMainMenu, OnExitToMainMenu);
     }
 
     private void OnCubezillaStateChanged(PowerupType pType, bool pActive)
@@ -714,6 +724,15 @@ public class GameManager : MonoBehaviour
             {
                 row.SpawnRandomWall(pRowIndex);
             }
+            if (Random.Range(0f, 1f) < TREES_ROW_PROBABILITY)
+            {
+                row.SpawnTree(pRowIndex, Random.Range(0, row.HitAreas.Count));
+            }
+        }
+
+        if (Random.Range(0f, 1f) < ICE_CUBES_ROW_PROBABILITY)
+        {
+            row.GetHitArea(Random.Range(0, row.HitAreas.Count)).SpawnIceCube();
         }
 
         SpawnRowCoins(row, pRowIndex, wave);
@@ -1013,6 +1032,11 @@ public class GameManager : MonoBehaviour
         if (experiences != null && experiences.IsExperienceStillInProgress())
         {
             ExecuteExperienceLine(experiences.GetNextExperienceLine());
+            // Once its last line has run, the next pattern's time starts again; the wave's attacks come meanwhile.
+            if (!experiences.IsExperienceStillInProgress())
+            {
+                experiences.ClearAllExperiences();
+            }
             return;
         }
 
@@ -1149,8 +1173,8 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// One line of a designed pattern: delays hold the next line, bomb entries are placed at grid
-    /// coordinates (G, rows counted from the first row in front of the border) or relative to the
-    /// character; a non-number picks a random place.
+    /// coordinates (G, rows counted back from the row before the newest, so that they go off on the
+    /// board as the wave's attacks do) or relative to the character; a non-number picks a random place.
     /// </summary>
     private void ExecuteExperienceLine(List<CustomExperience> pLine)
     {
@@ -1178,7 +1202,7 @@ public class GameManager : MonoBehaviour
                 int column;
                 if (experience.isGlobal)
                 {
-                    row = 1 + ParsePosition(experience.yPos, _rows.Count - 1);
+                    row = _rows.Count - 2 - ParsePosition(experience.yPos, _rows.Count - 1);
                     column = ParsePosition(experience.xPos, _rows[0].HitAreas.Count);
                 }
                 else
@@ -1342,8 +1366,25 @@ public class GameManager : MonoBehaviour
             return false;
         }
 
-        int index = _rows.Count - 1;
-        bool generated = _rows[index].GeneratePowerUp(index, pType);
+        // A mega power-up comes as a sequence: its manager counts the orbs, placed one a row back from the newest.
+        int orbs = 1;
+        if (pType == PowerupType.Cubezilla)
+        {
+            CubezillaLogicManager.Instance.InitSequence();
+            orbs = MEGA_POWERUP_ORBS;
+        }
+        else if (pType == PowerupType.SpeedBoost)
+        {
+            SpeedBoostLogicManager.Instance.InitBoostSequence();
+            orbs = MEGA_POWERUP_ORBS;
+        }
+
+        bool generated = false;
+        for (int i = 0; i < orbs; i++)
+        {
+            int index = _rows.Count - 1 - i;
+            generated |= _rows[index].GeneratePowerUp(index, pType);
+        }
         if (generated)
         {
             _matrixDirty = true;
@@ -1652,7 +1693,7 @@ public class GameManager : MonoBehaviour
     #region Counting
 
     /// <summary>
-    /// Adds run coins after the character's coin multiplier and the double coins purchase.
+    /// Adds run coins after the character's coin multiplier (the coin itself counts the double coins purchase).
     /// </summary>
     public void IncreaseCoins(int pValue, bool pCollected, Vector3 pPosition, CoinValues pCoinValue)
     {
@@ -1661,10 +1702,6 @@ public class GameManager : MonoBehaviour
         if (character.alterCoinMultiplier)
         {
             value = Mathf.RoundToInt(value * character.coinsMultiplier);
-        }
-        if (GameData.currentGameData.DidPurchaseSku(MoneySkus.SKU_DOUBLE_COUNS))
-        {
-            value *= 2;
         }
 
         _coinsObtained += value;
@@ -1813,6 +1850,18 @@ public class GameManager : MonoBehaviour
         }
 
         SaveLoadManager.Save(true);
+    }
+
+    /// <summary>
+    /// The pause screen's exit pays the run's coins itself: the gems grabbed are kept too.
+    /// </summary>
+    private void OnExitToMainMenu()
+    {
+        if (_gemsObtained > 0 && InventoryController.Instance != null)
+        {
+            InventoryController.Instance.UpdateInventory(_gemsObtained, InventoryItemType.Gems, "Gems from level exit", "Level", false);
+            SaveLoadManager.Save(true);
+        }
     }
 
     private void CreditRunRewards()

@@ -54,7 +54,12 @@ namespace Host
                 Set(k, "_keyAnimator", Landing(k.transform, "keyModel", "Fall", 0.5f, d => Set(k, "_animationEventDelegate", d)));
                 Set(k, "_possibleVisuals", Enum.GetNames(typeof(GameMode)).Select(m => Child("key" + m, k.transform)).ToArray());
             }).gameObject);
-            Set(cell, "_iceCubePrefab", Prefab<EffectPoolObject>("IceCube", PoolableObjectType.IceCube, e => e.gameObject.AddComponent<IceCubeElement>()).gameObject);
+            Set(cell, "_iceCubePrefab", Prefab<EffectPoolObject>("IceCube", PoolableObjectType.IceCube, e =>
+            {
+                IceCubeElement ice = e.gameObject.AddComponent<IceCubeElement>();
+                // Its default clip, played as the cube shows, ends with the landing event.
+                Set(ice, "_iceCubeAnimator", Landing(e.transform, "iceCubeModel", Animator.EntryState, 0.5f, d => Set(ice, "_animationEventDelegate", d)));
+            }).gameObject);
             Set(cell, "_signPrefab", Obstacle<SignScript>("Sign", PoolableObjectType.Sign, Kind.Wall, s => Set(s, "_possibleObjects", Themes.Select(t => Child("sign" + t, s.transform)).ToArray())));
             Set(cell, "_explosionEffectPrefab", Explosion("Explosion"));
             Set(cell, "_blueExplosionEffectPrefab", Explosion("BlueExplosion"));

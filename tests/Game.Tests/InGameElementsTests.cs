@@ -95,6 +95,7 @@ namespace Game.Tests
             _startRow.SpawnHole(row, 0);
             _startRow.SpawnWall(row, 4, false);
             Assert.True(Cell(0, -1).SpawnSign(150));
+            Cell(3, 1).SpawnIceCube();
             EngineLoop.Run(1f);
             Assert.Contains("150", Cell(0, -1).GetComponentInChildren<SignScript>().GetComponentInChildren<Text>().text);
 
@@ -112,6 +113,13 @@ namespace Game.Tests
             Assert.False(Cell(2, 1).IsFree);
             Step(Cell(2, 1));
             Assert.True(Cell(2, 1).IsFree);
+            // The ice cube freezes the bombs on the board (this one after the key, which defuses them).
+            BombScript bomb = Bomb(Cell(0, 1).SpawnBombVertical(1, true));
+            EngineLoop.Run(1.5f);
+            Step(Cell(3, 1));
+            Assert.True(Cell(3, 1).IsFree);
+            EngineLoop.Run(4f);
+            Assert.True(bomb.IsActive);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -185,16 +193,46 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PowerUpsComeFromTheDeckWhileTheBoardMoves()
+        public void PowerUpsTreesAndIceCubesComeWithTheRowsWhileTheBoardMoves()
         {
             StartEndless(true);
             Run.disableDeath = true;
-            bool grabbed = false;
+            bool grabbed = false, powerUp = false, tree = false, iceCube = false;
             Callback taken = () => grabbed = true;
             Messenger.AddListener(DodgeEventType.GrabbedPowerup, taken);
-            try { EngineLoop.Run(20f); }
+            try
+            {
+                // Frames of a tenth of a second, for some minutes of the run at most.
+                for (int i = 0; i < 3000 && !(powerUp && tree && iceCube); i++)
+                {
+                    EngineLoop.Step(0.1f);
+                    powerUp |= grabbed || Object.FindObjectsOfType<PowerUpScript>().Any(p => p.HitArea != null);
+                    tree |= Object.FindObjectsOfType<TreeObstacle>().Any(t => t.HitArea != null);
+                    iceCube |= Object.FindObjectsOfType<IceCubeElement>().Any(c => c.GetComponentInParent<HitAreaScript>() != null);
+                }
+            }
             finally { Messenger.RemoveListener(DodgeEventType.GrabbedPowerup, taken); }
-            Assert.True(grabbed || Object.FindObjectsOfType<PowerUpScript>().Any(p => p.HitArea != null));
+            Assert.True(powerUp);
+            Assert.True(tree);
+            Assert.True(iceCube);
+        }
+
+        [Theory, InlineData(PowerupType.Cubezilla), InlineData(PowerupType.SpeedBoost)]
+        public void AMegaPowerUpComesAsItsSequenceOfOrbsOnSuccessiveRows_AMissedOrbEndsTheSequence(PowerupType type)
+        {
+            StartEndless(true);
+            Run.disableDeath = true;
+            Random.InitState(1); // the orbs' columns: the hero, pushed along its column by the border, misses one at least
+            Assert.True(Run.GeneratePowerUp(type));
+            Random.InitState(System.Environment.TickCount);
+            PowerUpScript[] orbs = Object.FindObjectsOfType<PowerUpScript>().Where(p => p.HitArea != null).ToArray();
+            Assert.Equal(new[] { 0, 1, 2 }, orbs.Select(p => p.HitArea.MatrixY - orbs.Min(o => o.HitArea.MatrixY)).OrderBy(r => r));
+            GameObject icons = Find((type == PowerupType.Cubezilla ? "CubezillaLogicManager" : "SpeedBoostLogicManager") + "/icons");
+            Assert.True(icons.activeInHierarchy);
+            for (int i = 0; i < 1200 && icons.activeInHierarchy; i++) EngineLoop.Step(1f / 60f);
+            Assert.False(icons.activeInHierarchy);
+            Assert.False(type == PowerupType.Cubezilla ? CubezillaLogicManager.Instance.IsActive : SpeedBoostLogicManager.Instance.IsActive);
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         /// <summary>A hero whose banner shows after a coin: each banner colour gives its power (the magnet pulls the coins in).</summary>
@@ -258,9 +296,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CoinsOfTheRunAreAddedToTheBalanceWhenItEndsAndSaved()
+        public void CoinsOfTheRunAreAddedToTheBalanceWhenItEndsAndSaved_DoubleCoinsDoubleThemOnce()
         {
             StartEndless();
+            GameData.currentGameData.AddNewPurchase(SkusData.Instance.GetSku(MoneySkus.SKU_DOUBLE_COUNS).GetId());
             int balance = GameData.currentGameData.CoinsBalance;
             Cell(1).SpawnCoin(CoinValues.MidValue, true);
             Step(Cell(1));
@@ -268,7 +307,7 @@ namespace Game.Tests
             Hero.OnBombHit(true);
             EngineLoop.Run(2f);
             Assert.True(Host.Player.Tap("continueCancelButton"));
-            Assert.Equal(balance + 2, GameData.currentGameData.CoinsBalance);
+            Assert.Equal(balance + 2 * 2, GameData.currentGameData.CoinsBalance);
             EngineLoop.Run(1f);
             int saved = GameData.currentGameData.CoinsBalance;
             Restart();

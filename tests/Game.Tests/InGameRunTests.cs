@@ -185,11 +185,27 @@ namespace Game.Tests
             EngineLoop.Run(12f);
             Assert.Equal(1, Run.GetCurrentWaveIndex());
             Assert.Equal(2.5f, Run.CurrentUnitsPerSecond);
-            // Designed bomb patterns come every 16 s of attacks.
-            bool pattern = false;
-            for (int i = 0; i < 40 && !pattern; i++, EngineLoop.Run(0.25f)) pattern = Rays.BombsExperiencesController.Instance.IsExperienceStillInProgress();
-            Assert.True(pattern);
+            // Designed bomb patterns come every 16 s of attacks; a pattern's bomb goes off on the board.
+            Rays.BombsExperiencesController patterns = Rays.BombsExperiencesController.Instance;
+            BombScript[] placed = { };
+            for (int i = 0; i < 1200 && !patterns.IsExperienceStillInProgress(); i++) placed = StepForPlacedBombs();
+            Assert.True(patterns.IsExperienceStillInProgress());
+            HitAreaScript cell = placed[0].HitArea;
+            for (int i = 0; i < 600 && placed[0].IsActive; i++) EngineLoop.Step(1f / 60f);
+            Assert.True(cell.IsDangerous);
+            // Between two patterns the wave's own attacks go on.
+            bool attack = false;
+            for (int i = 0; i < 600 && !attack; i++) attack = StepForPlacedBombs().Length > 0 && !patterns.IsExperienceStillInProgress();
+            Assert.True(attack);
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        /// <summary>Steps one frame; the bombs placed in it.</summary>
+        private static BombScript[] StepForPlacedBombs()
+        {
+            BombScript[] before = Object.FindObjectsOfType<BombScript>().Where(b => b.IsActive).ToArray();
+            EngineLoop.Step(1f / 60f);
+            return Object.FindObjectsOfType<BombScript>().Where(b => b.IsActive).Except(before).ToArray();
         }
 
         [Fact]
@@ -221,12 +237,13 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void ExitFromPauseAsksFirstThenPaysTheRunCoinsAndGoesToTheMenus()
+        public void ExitFromPauseAsksFirstThenPaysTheRunCoinsAndGemsAndGoesToTheMenus()
         {
             StartEndless();
             Run.disableDeath = true;
-            int coins = GameData.currentGameData.CoinsBalance;
+            int coins = GameData.currentGameData.CoinsBalance, gems = GameData.currentGameData.GemsBalance;
             Run.IncreaseCoins(7, true, Vector3.zero, Rays.CoinValues.LowValue);
+            Run.IncreaseGems(2);
             Assert.Equal("7", Find("endlessCoinsText").GetComponent<Text>().text);
             Tap("pauseButton", "exitButton", "noButton");
             Assert.Equal("InGame", SceneManager.GetActiveScene().name);
@@ -236,6 +253,8 @@ namespace Game.Tests
             EngineLoop.Run(2f);
             Assert.Equal("MainMenuState", MenusController.Instance.CurrentState.GetStateName());
             Assert.Equal(coins + 7, GameData.currentGameData.CoinsBalance);
+            Assert.Equal(gems + 2, GameData.currentGameData.GemsBalance);
+            Assert.Equal((gems + 2).ToString(), Find("gemsText").GetComponent<Text>().text);
         }
 
         [Fact]

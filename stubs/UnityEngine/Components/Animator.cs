@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animator and its companions (Unity engine, not available here): keeps parameter
 // state only; no state machine runs, so every state query reports the asked state as reached and finished.
-// The animation events that a scene registers (AddEvent) are sent after their time when their trigger is set.
+// The animation events that a scene registers (AddEvent) are sent after their time when their trigger is set, or
+// (under EntryState) when the object becomes active and the default state starts.
 using System;
 using System.Collections.Generic;
 
@@ -43,6 +44,11 @@ namespace UnityEngine
 		// a bool turned on or a state played under that name, each function is sent to this object after its time. A list
 		// of (name, (time, function)), which Instantiate copies into a prefab's clones.
 		private List<KeyValuePair<string, KeyValuePair<float, string>>> m_Events;
+
+		// The name of the default state, which plays each time the animator's object becomes active.
+		public const string EntryState = "Entry";
+
+		private void OnEnable() { Fire(EntryState); }
 
 		public void AddEvent(string name, float time, string function)
 		{
