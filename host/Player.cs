@@ -1,8 +1,10 @@
-// The Unity player's part for the host and the tests: start-up, taps, the screen listing, quitting.
+// The Unity player's part for the host and the tests: start-up, taps, the screen listing, opening from a
+// notification, quitting.
 using System;
 using System.IO;
 using System.Linq;
 using System.Text;
+using Assets.SimpleAndroidNotifications;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -83,6 +85,21 @@ namespace Host
                     sb.AppendLine("  [Text] " + go.name + " \"" + go.GetComponent<Text>().text + "\"");
             }
             return sb.ToString();
+        }
+
+        /// <summary>
+        /// Opens the app from the pending notification of that id, as a tap on it does on the phone: sets it as the
+        /// notification the app was opened from and sends OnApplicationPause(true), then (false). False when no
+        /// pending notification has that id.
+        /// </summary>
+        public static bool OpenNotification(int id)
+        {
+            NotificationParams pending = NotificationManager.Scheduled.Find(n => n.Id == id);
+            if (pending == null) return false;
+            NotificationManager.Callback = new NotificationCallback { Id = id, Data = pending.CallbackData };
+            EngineLoop.Broadcast("OnApplicationPause", true);
+            EngineLoop.Broadcast("OnApplicationPause", false);
+            return true;
         }
 
         public static void Quit() { Application.Quit(); }

@@ -1,5 +1,6 @@
 // The start: stands in for the Unity player. Sets the data folder, registers the scenes, loads the first one and
-// steps frames while it reads typed commands (wait SECONDS, tap NAME, show, quit) from standard input.
+// steps frames while it reads typed commands (wait SECONDS, tap NAME, show, notification ID, quit) from standard
+// input.
 using System;
 using System.Globalization;
 using System.IO;
@@ -24,8 +25,9 @@ namespace Host
                     case "wait": EngineLoop.Run(float.Parse(arg, CultureInfo.InvariantCulture)); break;
                     case "tap": Console.WriteLine(Player.Tap(arg) ? "tapped " + arg : "no active object named " + arg); break;
                     case "show": Console.Write(Player.Show()); break;
+                    case "notification": Console.WriteLine(int.TryParse(arg, out int id) && Player.OpenNotification(id) ? "opened from notification " + arg : "no pending notification " + arg); break;
                     case "quit": Player.Quit(); return 0;
-                    default: Console.WriteLine("commands: wait SECONDS | tap NAME | show | quit"); break;
+                    default: Console.WriteLine("commands: wait SECONDS | tap NAME | show | notification ID | quit"); break;
                 }
             }
             Player.Quit();

@@ -48,18 +48,20 @@ namespace Assets.SimpleAndroidNotifications
         // The scheduled notifications, newest last; a new one replaces a scheduled one with the same id.
         public static readonly List<NotificationParams> Scheduled = new List<NotificationParams>();
 
-        // Set by a test or the host to open the app "from" a notification.
+        // Set by the host's `notification ID` command to open the app "from" a pending notification.
         public static NotificationCallback Callback { get; set; }
 
         public static int SendCustom(NotificationParams notificationParams)
         {
-            Cancel(notificationParams.Id);
+            Scheduled.RemoveAll(n => n.Id == notificationParams.Id);
             Scheduled.Add(notificationParams);
+            Debug.Log("[Notifications stand-in] scheduled " + notificationParams.Id + " \"" + notificationParams.Title + "\" in " + (int)notificationParams.Delay.TotalSeconds + " s");
             return notificationParams.Id;
         }
 
         public static void Cancel(int id)
         {
+            Debug.Log("[Notifications stand-in] cancelled " + id);
             Scheduled.RemoveAll(n => n.Id == id);
         }
 

@@ -166,15 +166,16 @@ namespace Game.Tests
 
             Host.Player.Tap("NavMainMenu");
             EngineLoop.Run(1f);
+            ChallengeManager.Instance.CreateNotification(60);
+            GameData.currentGameData.Workbenches[0].StartWorking("rc1");
             try
             {
-                NotificationManager.Callback = new NotificationCallback { Id = -2 };
-                EngineLoop.Broadcast("OnApplicationPause", false);
+                Assert.False(Host.Player.OpenNotification(7));
+                Assert.True(Host.Player.OpenNotification(-2));
                 EngineLoop.Run(0.5f);
                 Assert.NotNull(Find("challengesCloseButton"));
                 Host.Player.Tap("challengesCloseButton");
-                NotificationManager.Callback = new NotificationCallback { Id = 1 };
-                EngineLoop.Broadcast("OnApplicationPause", false);
+                Assert.True(Host.Player.OpenNotification(0));
                 EngineLoop.Run(1f);
                 Assert.Equal("WorkShopMenuState", MenusController.Instance.CurrentState.GetStateName());
             }
