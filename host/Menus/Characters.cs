@@ -40,7 +40,14 @@ namespace Host
                 GameObject benchGo = Ui("WorkBench", content);
                 WorkBench bench = benchGo.AddComponent<WorkBench>();
                 Set(screen.GetComponent<WorkShopScreen>(), "_workbench", bench);
-                ItemButtomWithTime accelerate = Btn("accelerateButton", benchGo.transform).gameObject.AddComponent<ItemButtomWithTime>();
+                // The timer and the speed-up buttons sit in the part that an empty bench hides.
+                GameObject active = Ui("activeObject", benchGo.transform);
+                Set(bench, "_activeObject", active);
+                GameObject timer = Ui("timerObject", active.transform);
+                Set(bench, "_timerObject", timer);
+                Set(bench, "_timer", Ui("timer", timer.transform).AddComponent<TextTimer>());
+                Set(bench, "_speedUpAdButton", Btn("speedUpAdButton", active.transform));
+                ItemButtomWithTime accelerate = Btn("accelerateButton", active.transform).gameObject.AddComponent<ItemButtomWithTime>();
                 Set(accelerate, "_skuReference", SkuItemType.Accelerate);
                 Set(bench, "_accelerateButton", accelerate);
                 Set(bench, "_magicCube", MagicCubeObject("benchCube", benchGo.transform));
@@ -204,6 +211,9 @@ namespace Host
                     Set(card, "_openButton", Btn("Play" + mode + "Mission", card.transform));
                     Set(card, "_loader", Ui(mode + "MissionFill", card.transform).AddComponent<Image>());
                     Set(card, "_notEnoughCoinsPopup", poor);
+                    GameObject locked = Ui("lockState", card.transform);
+                    Set(card, "_lockState", locked);
+                    Set(card, "_lockStateText", Ui("lockStateText", locked.transform).AddComponent<Text>());
                 }
                 Set(screen.GetComponent<MissionsScreen>(), "_starterButton", select.transform.Find("StarterMission").gameObject);
             });
@@ -268,7 +278,9 @@ namespace Host
             Set(squad, "_revivePopup", revivePopup);
             Set(squad, "_closeRevivePopup", Btn("closeSquadRevivePopup", revivePopup.transform));
             Set(squad, "_reviveComponent", Revive("squad", revivePopup.transform, true));
-            Listen(at, "squadReviveAllButton", squad.OnReviveAllButtonPressed);
+            GameObject reviveAll = Ui("reviveAllContainer", at);
+            Set(squad, "_reviveAllContainer", reviveAll);
+            Listen(reviveAll.transform, "squadReviveAllButton", squad.OnReviveAllButtonPressed);
             GameObject rentBuy = Ui("rentBuyPopup", at);
             Set(squad, "_rentBuyPopup", rentBuy);
             Set(squad, "_closeRentBuyPopup", Btn("closeRentBuyPopup", rentBuy.transform));

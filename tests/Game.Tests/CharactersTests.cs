@@ -146,9 +146,13 @@ namespace Game.Tests
         {
             ToMainMenu();
             NotificationManager.Scheduled.Clear();
+            Tap("workbenchesButton");
+            // An empty bench hides its timer and its speed-up buttons.
+            Assert.False(Host.Player.Tap("accelerateButton"));
+            Assert.False(Host.Player.Tap("speedUpAdButton"));
             InventoryController.Instance.StartDefrostingCharacter("rc1");
             Assert.Contains(NotificationManager.Scheduled, n => n.Id == 0 && n.Delay == TimeSpan.FromSeconds(300));
-            Tap("workbenchesButton");
+            Tap("Bench0");
             Assert.StartsWith("4 m 5", Find("timer").GetComponent<Text>().text);
 
             Tap("speedUpAdButton");
