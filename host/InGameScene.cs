@@ -153,7 +153,7 @@ namespace Host
             return character;
         }
 
-        /// <summary>The in-game canvas: the endless and mission HUDs with their shield offers, the pause screen and countdown, the keys HUD.</summary>
+        /// <summary>The in-game canvas: the endless and mission HUDs with their shield offers, the pause screen and countdown, the keys HUD, the messages.</summary>
         private static IngameUIManager InGameUi()
         {
             GameObject canvas = Ui("IngameCanvas", null);
@@ -196,6 +196,15 @@ namespace Host
             Set(countdown, "_text", Ui("countdownText", countdown.transform).AddComponent<Text>());
             Set(ui, "_countdownPause", countdown);
             Set(ui, "_keysObtainedHud", Ui("KeysObtainedHud", canvas.transform).AddComponent<KeysObtainedHud>());
+
+            // The messages of waves and bomb patterns: plain ones, and the yellow and diamond banners (in BackImages order).
+            MessageManager message = Ui("MessageManager", canvas.transform).AddComponent<MessageManager>();
+            Transform box = StoreParts(message, message.transform, "_container")[0].transform;
+            StoreParts(message, StoreParts(message, box, "_messageAnimator")[0].transform, "_messageText");
+            Animator yellow = Ui("yellowBanner", box).AddComponent<Animator>(), diamond = Ui("diamondBanner", box).AddComponent<Animator>();
+            StoreParts(message, yellow.transform, "_yellowMessageText");
+            StoreParts(message, diamond.transform, "_diamondMessageText");
+            Set(message, "_backgroundAnimators", new[] { yellow, diamond });
             return ui;
         }
 

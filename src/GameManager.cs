@@ -1218,13 +1218,7 @@ public class GameManager : MonoBehaviour
 
     private void ShowMessage(string pKey)
     {
-        TextPopUp popUp = (TextPopUp)PoolManager.Instance.GetItem(PoolableObjectType.TextPopUp);
-        if (popUp != null)
-        {
-            popUp.ActivateElement();
-            popUp.SetText(LocalizationManager.Instance.GetTranslation(pKey), 2);
-            popUp.transform.position = _character.transform.position + new Vector3(0, 2, 0);
-        }
+        MessageManager.Instance.ShowMessage(pKey);
     }
 
     #endregion

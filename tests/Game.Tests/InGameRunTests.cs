@@ -254,6 +254,8 @@ namespace Game.Tests
                 Assert.True(enemies);
                 for (int i = 0; i < 120 && Run.BossBattleInProgress; i++) EngineLoop.Run(0.5f);
                 Assert.False(Run.BossBattleInProgress);
+                // The boss pattern's MESSAGE lines show through MessageManager's banner.
+                Assert.Equal("Good job!", Find("yellowBanner/yellowMessageText").GetComponent<Text>().text);
                 Assert.True(Run.GetCoinsObtained() >= 15);
                 Assert.Equal(EnvironmentController.EnvironmentState.Grass, EnvironmentController.Instance.GetCurrentState(true));
                 for (int i = 0; i < 60 && !Active("FloorDesert"); i++) EngineLoop.Run(0.5f);

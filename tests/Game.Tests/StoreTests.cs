@@ -179,7 +179,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ToastsAndMessagesShowInTurn()
+        public void ToastsShowInTurn()
         {
             Boot();
             Notifications.NotificationManager.Show(Notifications.NotificationType.CoinReward, "50 coins");
@@ -187,16 +187,13 @@ namespace Game.Tests
             Animator toast = Find("NotificationManager/animatorController").GetComponent<Animator>();
             EngineLoop.Step(1f / 60f);
             Assert.Equal("50 coins", Text("animatorController/descriptionText"));
-            EngineLoop.Step(1f / 60f);
+            EngineLoop.Run(2.9f);
+            Assert.Equal("50 coins", Text("animatorController/descriptionText"));
+            EngineLoop.Run(0.2f);
             Assert.Equal("5 gems", Text("animatorController/descriptionText"));
             Assert.True(toast.GetBool("In"));
             EngineLoop.Run(3.1f);
             Assert.False(toast.GetBool("In"));
-
-            MessageManager.Instance.ShowMessage("AWESOME");
-            Assert.Equal("Awesome!", Text("yellowBanner/yellowMessageText"));
-            MessageManager.Instance.ShowMessage("PURCHASE_COMPLETE");
-            Assert.Equal("Purchase complete!", Text("messageAnimator/messageText"));
         }
 
         private static string[] StorePopupSections()

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Animator and its companions (Unity engine, not available here): keeps parameter
-// state only; no state machine runs, so every state query reports the asked state as reached and finished.
+// state only; no state machine runs, so every state query reports the asked state as reached and finished, except
+// a state that a scene ties to a bool parameter (AddState), which is reached while the bool has its value.
 // The animation events that a scene registers (AddEvent) are sent after their time when their trigger is set.
 using System;
 using System.Collections.Generic;
@@ -19,8 +20,9 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		public bool IsName(string name) { return true; }
-		public bool IsTag(string tag) { return true; }
+		internal Animator animator;
+		public bool IsName(string name) { return animator == null || animator.IsIn(name); }
+		public bool IsTag(string tag) { return animator == null || animator.IsIn(tag); }
 		public float normalizedTime { get { return 1f; } }
 	}
 
@@ -58,6 +60,21 @@ namespace UnityEngine
 				if (e.Key == name) player.Pending.Add(new KeyValuePair<float, string>(Time.time + e.Value.Key, e.Value.Value));
 		}
 
+		// States (names or tags) that the scene ties to a bool parameter: the animator is in the state while the bool has
+		// the value. A state not registered is reached at once. Copied into a prefab's clones like the events.
+		private List<(string state, string parameter, bool value)> m_States;
+
+		public void AddState(string state, string parameter, bool value)
+		{
+			if (m_States == null) m_States = new List<(string state, string parameter, bool value)>();
+			m_States.Add((state, parameter, value));
+		}
+
+		internal bool IsIn(string state)
+		{
+			return m_States == null || !m_States.Exists(s => s.state == state) || m_States.Exists(s => s.state == state && GetBool(s.parameter) == s.value);
+		}
+
 		public void SetTrigger(string name) { m_Triggers.Add(name); Fire(name); }
 		public void ResetTrigger(string name) { m_Triggers.Remove(name); }
 		public void SetBool(string name, bool value) { m_Bools[name] = value; if (value) Fire(name); }
@@ -71,7 +88,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { Fire(stateName); }
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { animator = this }; }
 
 		public void Rebind()
 		{
