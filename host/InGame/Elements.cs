@@ -225,7 +225,7 @@ namespace Host
         /// <summary>
         /// The power-up logics and their HUD bars (the coin, freeze, magnet, invulnerability and time freeze countdowns, the
         /// speed boost and Cubezilla with their three-pickup icons), the power-up notices and the banners that trigger
-        /// unique effects (one per banner colour: time freeze, magnet, invulnerability).
+        /// unique effects (one per banner colour: time freeze, magnet, invulnerability; and the guards' banner with its roulette).
         /// </summary>
         private static void PowerUps(GameObject root)
         {
@@ -252,7 +252,7 @@ namespace Host
             // UniqueEffectsManager hides its own object outside the endless run, so it sits on an object of its own, with its banners.
             UniqueEffectsManager manager = Child("UniqueEffectsManager", root.transform).AddComponent<UniqueEffectsManager>();
             Transform effects = manager.transform;
-            foreach (var banner in new[] { (BannerType.Red, UniqueEffectActionType.FreezeTime), (BannerType.Green, UniqueEffectActionType.MagnetTrigger), (BannerType.Blue, UniqueEffectActionType.InvincibilityTrigger) })
+            foreach (var banner in new[] { (BannerType.Red, UniqueEffectActionType.FreezeTime), (BannerType.Green, UniqueEffectActionType.MagnetTrigger), (BannerType.Blue, UniqueEffectActionType.InvincibilityTrigger), (BannerType.Guards, UniqueEffectActionType.GuardsPopup) })
             {
                 TriggerPowerUpBanner b = Child(banner.Item1 + "Banner", effects).AddComponent<TriggerPowerUpBanner>();
                 Set(b, "_bannerType", banner.Item1);
@@ -265,7 +265,18 @@ namespace Host
                 animator.AddEvent("Exit", 0.3f, "OnBannerCompleted");
                 animator.AddEvent("Exit", 0.5f, "OnBannerClosed");
                 Set(b, "_banner", animator);
+                Set(b, "_titleText", Ui(banner.Item1 + "BannerTitle", b.transform).AddComponent<Text>());
             }
+
+            // The guards' roulette over the HUD: its box (hidden until it spins) holds the message and the guard's picture.
+            GuardianSquadController guards = Ui("GuardianSquadController", hud).AddComponent<GuardianSquadController>();
+            GameObject box = Ui("guardsContainer", guards.transform);
+            Set(guards, "_container", box);
+            Set(guards, "_containerImage", box.AddComponent<Image>());
+            Set(guards, "_title", Ui("guardsTitle", box.transform).AddComponent<Text>());
+            GameObject roulette = Ui("guardsRoulette", box.transform);
+            Set(guards, "_visualItemParent", roulette);
+            Set(guards, "_visualItem", Ui("guardImage", roulette.transform).AddComponent<Image>());
         }
 
         private static T Countdown<T>(Transform parent, PowerupType type, bool mega) where T : PowerUpCountdownLogic

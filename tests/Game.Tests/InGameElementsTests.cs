@@ -197,30 +197,41 @@ namespace Game.Tests
             Assert.True(grabbed || Object.FindObjectsOfType<PowerUpScript>().Any(p => p.HitArea != null));
         }
 
-        /// <summary>A hero whose banner shows after a coin: each banner colour gives its power (the magnet pulls the coins in).</summary>
-        [Theory, InlineData(BannerType.Green), InlineData(BannerType.Blue), InlineData(BannerType.Red)]
-        public void ABannerOnCoinsTriggersItsPower(BannerType banner)
+        /// <summary>A hero whose data shows a banner once it has its coins: each banner colour gives its power (the magnet pulls the coins in).</summary>
+        [Theory, InlineData("gr1"), InlineData("br1"), InlineData("rr1")]
+        public void ABannerOnCoinsTriggersItsPower(string id)
         {
             for (int i = 0; i < 20 && MenusController.Instance == null; i++) EngineLoop.Run(1f);
-            Characters.CharacterData hero = CharactersDataSet.Instance.GetCharacter("base");
-            try
-            {
-                hero.actionOnCoinCollectionEnable = true;
-                hero.actionOnCoinCollectionBanner = banner;
-                hero.actionCoinsRequirement = 1;
-                StartEndless();
-                Cell(1).SpawnCoin(CoinValues.LowValue, true);
-                Step(Cell(1));
-                Assert.True(Run.GamePausedByBanner);
-                EngineLoop.Run(1f);
-                Assert.False(Run.GamePausedByBanner);
-                Assert.True(banner == BannerType.Green ? MagnetCountdownLogic.Instance.IsActive
-                    : banner == BannerType.Blue ? InvulnerableCountdownLogic.Instance.IsActive && Hero.Gear.Invulnerable : TimeFreezeCountdownLogic.Instance.IsActive);
-                Cell(4, 1).SpawnCoin(CoinValues.LowValue, true);
-                EngineLoop.Run(1f);
-                Assert.Equal(banner == BannerType.Green ? 2 : 1, Run.GetCoinsObtained());
-            }
-            finally { hero.actionOnCoinCollectionEnable = false; hero.actionOnCoinCollectionBanner = BannerType.None; hero.actionCoinsRequirement = 100; }
+            GameData.currentGameData.UnlockCharacter(id);
+            GameData.currentGameData.SelectedCharacterId = id;
+            Characters.CharacterData hero = GameData.currentGameData.SelectedCharacter;
+            BannerType banner = hero.actionOnCoinCollectionBanner;
+            StartEndless();
+            Run.IncreaseCoins(hero.actionCoinsRequirement - 1, true, Vector3.zero, CoinValues.LowValue);
+            int coins = Run.GetCoinsObtained();
+            Cell(1).SpawnCoin(CoinValues.LowValue, true);
+            Step(Cell(1));
+            Assert.True(Run.GamePausedByBanner);
+            EngineLoop.Run(1f);
+            Assert.False(Run.GamePausedByBanner);
+            Assert.True(banner == BannerType.Green ? MagnetCountdownLogic.Instance.IsActive
+                : banner == BannerType.Blue ? InvulnerableCountdownLogic.Instance.IsActive && Hero.Gear.Invulnerable : TimeFreezeCountdownLogic.Instance.IsActive);
+            Cell(4, 1).SpawnCoin(CoinValues.LowValue, true);
+            EngineLoop.Run(1f);
+            Assert.Equal(coins + (banner == BannerType.Green ? 2 : 1), Run.GetCoinsObtained());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        /// <summary>A red common's banner comes on its own in the run and spins the roulette of its guards (rc2 is the one unlocked; with none it shows a message instead).</summary>
+        [Fact]
+        public void ARedCommonsBannerSpinsTheRouletteOfItsGuards()
+        {
+            for (int i = 0; i < 20 && MenusController.Instance == null; i++) EngineLoop.Run(1f);
+            foreach (string id in new[] { "rc1", "rc2" }) GameData.currentGameData.UnlockCharacter(id);
+            GameData.currentGameData.SelectedCharacterId = "rc1";
+            StartEndless();
+            EngineLoop.Run(10f);
+            Assert.True(Active("guardsRoulette"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -234,13 +245,17 @@ namespace Game.Tests
             InventoryController.Instance.UpdateInventory(100, InventoryItemType.Coins, "", "", false);
             StartEndless();
             Assert.Equal("rc1", Hero.CurrentCharacterId);
-            int gems = GameData.currentGameData.GemsBalance;
+            Assert.False(Find("EndlessBuyShields1").GetComponent<Button>().interactable);
             Assert.True(Host.Player.Tap("EndlessBuyShields1"));
             Assert.Equal(0, Hero.Gear.ShieldsNumber);
             InventoryController.Instance.UpdateInventory(100, InventoryItemType.Gems, "", "", false);
+            int gems = GameData.currentGameData.GemsBalance;
+            SceneManager.LoadScene("InGame");
+            EngineLoop.Run(1f);
+            Assert.True(Find("EndlessBuyShields1").GetComponent<Button>().interactable);
             Assert.True(Host.Player.Tap("EndlessBuyShields1"));
             Assert.Equal(1, Hero.Gear.ShieldsNumber);
-            Assert.Equal(gems + 100 - 50, GameData.currentGameData.GemsBalance);
+            Assert.Equal(gems - 50, GameData.currentGameData.GemsBalance);
         }
 
         // The rules the jobs rest on.

@@ -77,14 +77,16 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        /// <summary>A common hero (bc3, whose data plays the music faster) gets the shield offer.</summary>
         [Fact]
         public void ShieldOfferHidesTheHudUntilItsTimeRunsOut()
         {
             ToMainMenu();
-            GameData.currentGameData.UnlockCharacter("rc1");
-            Tap("NavCharacters", "NavMainMenu", "playButton", "rc1", "heroPlayButton");
+            GameData.currentGameData.UnlockCharacter("bc3");
+            Tap("NavCharacters", "NavMainMenu", "playButton", "bc3", "heroPlayButton");
             ToInGame();
-            Assert.Equal("rc1", Hero.CurrentCharacterId);
+            Assert.Equal("bc3", Hero.CurrentCharacterId);
+            Assert.Equal("pitchMixer", Rays.AudioManager.Instance.GetComponents<AudioSource>().Single(s => s.isPlaying && s.loop).outputAudioMixerGroup.name);
             Assert.True(Active("EndlessBuyShields1"));
             Assert.False(Active("EndlessBuyShields2"));
             Assert.False(Active("pauseButton"));

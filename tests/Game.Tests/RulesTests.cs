@@ -75,10 +75,10 @@ namespace Game.Tests
 
             // The price list: the bundled file replaces the saved copy only when its version is higher.
             string bundled = Resources.Load<TextAsset>("MonetizationData").text;
-            PlayerPrefs.SetString("MonetizationData", bundled.Replace("version=\"1\"", "version=\"0\"").Replace("key=\"Merge\" costType=\"Coins\" cost=\"100\"", "key=\"Merge\" costType=\"Coins\" cost=\"7\""));
+            PlayerPrefs.SetString("MonetizationData", bundled.Replace("version=\"2\"", "version=\"0\"").Replace("key=\"Merge\" costType=\"Coins\" cost=\"100\"", "key=\"Merge\" costType=\"Coins\" cost=\"7\""));
             InventoryController.Instance.ReadCosts(bundled);
             Assert.Equal(100, InventoryController.Instance.GetItemCost(SkuItemType.Merge));
-            PlayerPrefs.SetString("MonetizationData", bundled.Replace("version=\"1\"", "version=\"5\"").Replace("key=\"Merge\" costType=\"Coins\" cost=\"100\"", "key=\"Merge\" costType=\"Coins\" cost=\"7\""));
+            PlayerPrefs.SetString("MonetizationData", bundled.Replace("version=\"2\"", "version=\"5\"").Replace("key=\"Merge\" costType=\"Coins\" cost=\"100\"", "key=\"Merge\" costType=\"Coins\" cost=\"7\""));
             InventoryController.Instance.ReadCosts(bundled);
             Assert.Equal(7, InventoryController.Instance.GetItemCost(SkuItemType.Merge));
 
