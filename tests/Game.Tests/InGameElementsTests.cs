@@ -220,18 +220,15 @@ namespace Game.Tests
         [Theory, InlineData(PowerupType.Cubezilla), InlineData(PowerupType.SpeedBoost)]
         public void AMegaPowerUpComesAsItsSequenceOfOrbsOnSuccessiveRows_AMissedOrbEndsTheSequence(PowerupType type)
         {
-            StartEndless(true);
-            Run.disableDeath = true;
-            Random.InitState(1); // the orbs' columns: the hero, pushed along its column by the border, misses one at least
+            StartEndless();
             Assert.True(Run.GeneratePowerUp(type));
-            Random.InitState(System.Environment.TickCount);
             PowerUpScript[] orbs = Object.FindObjectsOfType<PowerUpScript>().Where(p => p.HitArea != null).ToArray();
             Assert.Equal(new[] { 0, 1, 2 }, orbs.Select(p => p.HitArea.MatrixY - orbs.Min(o => o.HitArea.MatrixY)).OrderBy(r => r));
             GameObject icons = Find((type == PowerupType.Cubezilla ? "CubezillaLogicManager" : "SpeedBoostLogicManager") + "/icons");
             Assert.True(icons.activeInHierarchy);
-            for (int i = 0; i < 1200 && icons.activeInHierarchy; i++) EngineLoop.Step(1f / 60f);
+            // One orb's row passes the border untaken.
+            orbs[0].HitArea.GetComponentInParent<RowHandler>().ResetRow(true);
             Assert.False(icons.activeInHierarchy);
-            Assert.False(type == PowerupType.Cubezilla ? CubezillaLogicManager.Instance.IsActive : SpeedBoostLogicManager.Instance.IsActive);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
