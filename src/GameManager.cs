@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Monetization;
 using Rays;
@@ -1361,29 +1362,33 @@ public class GameManager : MonoBehaviour
         }
 
         // A mega power-up comes as a sequence: its manager counts the orbs, placed one a row back from the newest.
-        int orbs = 1;
+        // It comes with all its orbs or not at all, so each of those rows needs a free cell first.
+        int orbs = pType == PowerupType.Cubezilla || pType == PowerupType.SpeedBoost ? MEGA_POWERUP_ORBS : 1;
+        for (int i = 0; i < orbs; i++)
+        {
+            int index = _rows.Count - 1 - i;
+            if (!Enumerable.Range(0, _rows[index].HitAreas.Count).Any(c => MatrixData.Instance.Data[index][c].IsFree && _rows[index].HitAreas[c].IsFree))
+            {
+                return false;
+            }
+        }
+
         if (pType == PowerupType.Cubezilla)
         {
             CubezillaLogicManager.Instance.InitSequence();
-            orbs = MEGA_POWERUP_ORBS;
         }
         else if (pType == PowerupType.SpeedBoost)
         {
             SpeedBoostLogicManager.Instance.InitBoostSequence();
-            orbs = MEGA_POWERUP_ORBS;
         }
 
-        bool generated = false;
         for (int i = 0; i < orbs; i++)
         {
             int index = _rows.Count - 1 - i;
-            generated |= _rows[index].GeneratePowerUp(index, pType);
+            _rows[index].GeneratePowerUp(index, pType);
         }
-        if (generated)
-        {
-            _matrixDirty = true;
-        }
-        return generated;
+        _matrixDirty = true;
+        return true;
     }
 
     public void GotPowerup()

@@ -876,6 +876,12 @@ public class HitAreaScript : MonoBehaviour
             _keyElement = null;
         }
 
+        if (_iceCubeElement != null)
+        {
+            _iceCubeElement.DestroyIceCube();
+            _iceCubeElement = null;
+        }
+
         if (_teleportEffect != null)
         {
             _teleportEffect.ReturnToPool();

@@ -57,6 +57,9 @@ namespace Host
             Set(cell, "_iceCubePrefab", Prefab<EffectPoolObject>("IceCube", PoolableObjectType.IceCube, e =>
             {
                 IceCubeElement ice = e.gameObject.AddComponent<IceCubeElement>();
+                // Saved as in use: a taken cube destroys itself rather than going back to the pool, so neither the first copy
+                // nor the pool's template registers as free, and each cube is a fresh copy of the template.
+                Set(e, "_isInUse", true);
                 // Its default clip, played as the cube shows, ends with the landing event.
                 Set(ice, "_iceCubeAnimator", Landing(e.transform, "iceCubeModel", Animator.EntryState, 0.5f, d => Set(ice, "_animationEventDelegate", d)));
             }).gameObject);

@@ -197,24 +197,34 @@ namespace Game.Tests
         {
             StartEndless(true);
             Run.disableDeath = true;
-            bool grabbed = false, powerUp = false, tree = false, iceCube = false;
+            bool grabbed = false, powerUp = false, tree = false;
+            // Each ice cube seen on a cell, with where its row was last.
+            var iceCubes = new System.Collections.Generic.Dictionary<IceCubeElement, float>();
             Callback taken = () => grabbed = true;
             Messenger.AddListener(DodgeEventType.GrabbedPowerup, taken);
             try
             {
                 // Frames of a tenth of a second, for some minutes of the run at most.
-                for (int i = 0; i < 3000 && !(powerUp && tree && iceCube); i++)
+                for (int i = 0; i < 3000 && !(powerUp && tree && iceCubes.Count >= 4); i++)
                 {
                     EngineLoop.Step(0.1f);
                     powerUp |= grabbed || Object.FindObjectsOfType<PowerUpScript>().Any(p => p.HitArea != null);
                     tree |= Object.FindObjectsOfType<TreeObstacle>().Any(t => t.HitArea != null);
-                    iceCube |= Object.FindObjectsOfType<IceCubeElement>().Any(c => c.GetComponentInParent<HitAreaScript>() != null);
+                    foreach (IceCubeElement cube in Object.FindObjectsOfType<IceCubeElement>().Where(c => c.GetComponentInParent<HitAreaScript>() != null))
+                    {
+                        // An untaken cube leaves with its row: it never comes back with the newest one.
+                        float z = cube.transform.position.z;
+                        Assert.False(iceCubes.TryGetValue(cube, out float last) && Mathf.Abs(z - last) > GameManager.GRID_ELEMENT_HEIGHT * 2);
+                        iceCubes[cube] = z;
+                    }
                 }
             }
             finally { Messenger.RemoveListener(DodgeEventType.GrabbedPowerup, taken); }
             Assert.True(powerUp);
             Assert.True(tree);
-            Assert.True(iceCube);
+            // The pool keeps making cubes after the first ones have gone.
+            Assert.True(iceCubes.Count >= 4);
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Theory, InlineData(PowerupType.Cubezilla), InlineData(PowerupType.SpeedBoost)]
@@ -229,6 +239,14 @@ namespace Game.Tests
             // One orb's row passes the border untaken.
             orbs[0].HitArea.GetComponentInParent<RowHandler>().ResetRow(true);
             Assert.False(icons.activeInHierarchy);
+            // With no free cell on one of the rows, no sequence starts and no orb comes.
+            HitAreaScript middle = orbs.Single(p => p.HitArea.MatrixY == orbs.Min(o => o.HitArea.MatrixY) + 1).HitArea;
+            RowHandler full = middle.GetComponentInParent<RowHandler>();
+            for (int c = 0; c < full.HitAreas.Count; c++) if (full.HitAreas[c].IsFree) full.SpawnWall(middle.MatrixY, c, false);
+            int placed = Object.FindObjectsOfType<PowerUpScript>().Count(p => p.HitArea != null);
+            Assert.False(Run.GeneratePowerUp(type));
+            Assert.False(icons.activeInHierarchy);
+            Assert.Equal(placed, Object.FindObjectsOfType<PowerUpScript>().Count(p => p.HitArea != null));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
