@@ -68,11 +68,12 @@ namespace Host
             return false;
         }
 
-        /// <summary>The active objects that hold a Button or a Text, with their text.</summary>
+        /// <summary>The hero of a run, then the active objects that hold a Button or a Text, with their text.</summary>
         public static string Show()
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("scene " + SceneManager.GetActiveScene().name);
+            if (GameManager.Instance != null && GameManager.Instance.Character != null) sb.AppendLine("  [Hero] " + GameManager.Instance.Character.CurrentCharacterId);
             foreach (Transform t in UnityEngine.Object.FindObjectsOfType<Transform>())
             {
                 GameObject go = t.gameObject;

@@ -285,6 +285,8 @@ namespace Host
             GameObject roulette = Ui("guardsRoulette", box.transform);
             Set(guards, "_visualItemParent", roulette);
             Set(guards, "_visualItem", Ui("guardImage", roulette.transform).AddComponent<Image>());
+            // A tap on the box stops the roulette (its pick joins the squad) or hides the message; nothing waits on the sequence's end.
+            box.AddComponent<Button>().onClick.AddListener(() => guards.Stop(() => { }));
         }
 
         private static T Countdown<T>(Transform parent, PowerupType type, bool mega) where T : PowerUpCountdownLogic

@@ -275,16 +275,34 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        /// <summary>A red common's banner comes on its own in the run and spins the roulette of its guards (rc2 is the one unlocked; with none it shows a message instead).</summary>
-        [Fact]
-        public void ARedCommonsBannerSpinsTheRouletteOfItsGuards()
+        /// <summary>
+        /// A red common's banner comes on its own in the run and spins the roulette of its guards (rc2 is the one unlocked):
+        /// a tap on it picks the guard, who takes the hero's place until hit. With no guard it shows a message that the tap hides.
+        /// </summary>
+        [Theory, InlineData(true), InlineData(false)]
+        public void ARedCommonsBannerSpinsTheRouletteOfItsGuards_ATapOnItPicksTheGuard(bool guard)
         {
             for (int i = 0; i < 20 && MenusController.Instance == null; i++) EngineLoop.Run(1f);
-            foreach (string id in new[] { "rc1", "rc2" }) GameData.currentGameData.UnlockCharacter(id);
+            foreach (string id in guard ? new[] { "rc1", "rc2" } : new[] { "rc1" }) GameData.currentGameData.UnlockCharacter(id);
             GameData.currentGameData.SelectedCharacterId = "rc1";
             StartEndless();
             EngineLoop.Run(10f);
-            Assert.True(Active("guardsRoulette"));
+            Assert.Equal(guard, Active("guardsRoulette"));
+            Assert.Equal(!guard, Active("guardsTitle"));
+            Assert.False(Run.GamePausedByBanner);
+            Assert.True(Host.Player.Tap("guardsContainer"));
+            EngineLoop.Run(2.5f);
+            Assert.Equal(guard, Active("guardsTitle"));
+            if (guard)
+            {
+                Assert.Equal("Long live the queen!", Find("guardsTitle").GetComponent<Text>().text);
+                Assert.Equal("rc2", Hero.CurrentCharacterId);
+                // Hit, the guard leaves the hero's place to the selected character.
+                Hero.OnBombHit();
+                EngineLoop.Run(1.5f);
+                Assert.Equal("rc1", Hero.CurrentCharacterId);
+                Assert.False(Run.CharacterDead);
+            }
             Assert.Empty(EngineLoop.Exceptions);
         }
 
