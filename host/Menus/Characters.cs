@@ -266,18 +266,10 @@ namespace Host
         {
             SquadSelectionComponent squad = Ui("SquadSelection", content).AddComponent<SquadSelectionComponent>();
             Transform at = squad.transform;
-            Set(squad, "_grid", Grid("SquadGrid", at));
-            Set(squad, "_squadReadyButton", Btn("squadPlayButton", at));
-            SquadComponentLayout[] layouts = Layouts(at);
-            Set(squad, "_layouts", layouts);
+            SquadComponentLayout[] layouts = Selection(squad, "Squad", true);
             AddToSquadComponent add = Ui("AddToSquad", layouts[(int)SquadComponentState.Adding].visualObject.transform).AddComponent<AddToSquadComponent>();
             Listen(add.transform, "confirmAddToSquadButton", add.OnAddButtonPressed);
             Set(squad, "_addToSquadComponent", add);
-            GameObject revivePopup = Ui("squadRevivePopup", at);
-            revivePopup.AddComponent<RevivePopup>();
-            Set(squad, "_revivePopup", revivePopup);
-            Set(squad, "_closeRevivePopup", Btn("closeSquadRevivePopup", revivePopup.transform));
-            Set(squad, "_reviveComponent", Revive("squad", revivePopup.transform, true));
             GameObject reviveAll = Ui("reviveAllContainer", at);
             Set(squad, "_reviveAllContainer", reviveAll);
             Listen(reviveAll.transform, "squadReviveAllButton", squad.OnReviveAllButtonPressed);
@@ -327,17 +319,29 @@ namespace Host
         private static HeroSelectionComponent HeroComponent(Transform content)
         {
             HeroSelectionComponent hero = Ui("HeroSelection", content).AddComponent<HeroSelectionComponent>();
-            Transform at = hero.transform;
-            Set(hero, "_grid", Grid("HeroGrid", at));
-            Set(hero, "_squadReadyButton", Btn("heroPlayButton", at));
-            Set(hero, "_layouts", Layouts(at));
-            GameObject revivePopup = Ui("heroRevivePopup", at);
-            revivePopup.AddComponent<RevivePopup>();
-            Set(hero, "_revivePopup", revivePopup);
-            Set(hero, "_closeRevivePopup", Btn("closeHeroRevivePopup", revivePopup.transform));
-            Set(hero, "_reviveComponent", Revive("hero", revivePopup.transform, false));
-            Listen(at, "heroReviveAllButton", hero.OnReviveAllButtonPressed);
+            Selection(hero, "Hero", false);
+            Listen(hero.transform, "heroReviveAllButton", hero.OnReviveAllButtonPressed);
             return hero;
+        }
+
+        /// <summary>
+        /// What the squad and hero components share, named after the kind ("Squad", "Hero"): the grid, the play button, the
+        /// layouts (returned) and the revive popup of a dead character (the squad's can also add it to the squad).
+        /// </summary>
+        private static SquadComponentLayout[] Selection(MonoBehaviour component, string kind, bool addButton)
+        {
+            Transform at = component.transform;
+            string prefix = kind.ToLowerInvariant();
+            Set(component, "_grid", Grid(kind + "Grid", at));
+            Set(component, "_squadReadyButton", Btn(prefix + "PlayButton", at));
+            SquadComponentLayout[] layouts = Layouts(at);
+            Set(component, "_layouts", layouts);
+            GameObject revivePopup = Ui(prefix + "RevivePopup", at);
+            revivePopup.AddComponent<RevivePopup>();
+            Set(component, "_revivePopup", revivePopup);
+            Set(component, "_closeRevivePopup", Btn("close" + kind + "RevivePopup", revivePopup.transform));
+            Set(component, "_reviveComponent", Revive(prefix, revivePopup.transform, addButton));
+            return layouts;
         }
 
         /// <summary>
