@@ -208,7 +208,7 @@ public class AdWrapper : MonoBehaviour {
 		yield return new WaitForSeconds(1.0f);
 		AudioManager.Instance.Mute(false);
 
-		_shouldBeRewarded = true;
+		Debug.Log("_shouldBeRewarded:" + _shouldBeRewarded);
 
 		if(_shouldBeRewarded)
 		{

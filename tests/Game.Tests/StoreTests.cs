@@ -154,6 +154,15 @@ namespace Game.Tests
             }
             Assert.Equal(6, rewarded);
             Assert.True(AdWrapper.Instance.IsAdAvailable(AdWrapper.AdPurpose.ChestSpeedUp));
+
+            // An ad closed before its reward pays nothing and reports the cancel.
+            int cancelled = 0;
+            AdWrapper.Instance.ShowAd(AdLengthType.Short, () => rewarded++, AdWrapper.AdPurpose.ChestSpeedUp, () => cancelled++);
+            UnityEngine.Object.DestroyImmediate(Find("IronSourceVideo"));
+            AdManager.Instance.ExternalRewardedVideoAdClosedEvent();
+            EngineLoop.Run(1.5f);
+            Assert.Equal(6, rewarded);
+            Assert.Equal(1, cancelled);
             PlayerPrefs.SetString("Ad_Watching_Day", "1999-01-01");
             Assert.True(AdWrapper.Instance.IsAdAvailable(AdWrapper.AdPurpose.ReviveCharacter));
         }
