@@ -78,15 +78,16 @@ public class BackEndConnector : MonoBehaviour
         _active = true;
         _timeToTimeOut = TIME_OUT_TIME;
         _container.SetActive(true);
-        _onLoginComplete = OnLoginCompleted;
+        _timeOut = false;
+        _onLoginComplete = pOnLoginCallback;
         _onPlayFabError = pOnError;
-        PelratraBackEndManager.Login(pOnLoginCallback, OnApiCallError);
+        PelratraBackEndManager.Login(OnLoginCompleted, OnApiCallError);
     }
 
     protected void OnLoginCompleted(LoginResult pResult)
     {
-        _container.SetActive(false);
-        if (_onLoginComplete != null)
+        Hide();
+        if (_onLoginComplete != null && !_timeOut)
         {
             _onLoginComplete(pResult);
         }
@@ -103,6 +104,7 @@ public class BackEndConnector : MonoBehaviour
         _onPlayFabError = pOnErrorPullingTheInformation;
         _onInformationRecieved = pOnInformationRecievedSuccessfully;
         _timeToTimeOut = TIME_OUT_TIME;
+        _timeOut = false;
         _active = true;
         GameClock.Instance.PullServerTime(OnServerTimeReturned);
     }
@@ -260,7 +262,10 @@ public class BackEndConnector : MonoBehaviour
         }
         else
         {
-            _onInformationRecieved();
+            if (!_timeOut)
+            {
+                _onInformationRecieved();
+            }
             Hide();
         }
     }
@@ -274,7 +279,10 @@ public class BackEndConnector : MonoBehaviour
 
     private void OnRegisterForPushNotificationsReturned(bool pResponse)
     {
-        _onInformationRecieved();
+        if (!_timeOut)
+        {
+            _onInformationRecieved();
+        }
         Hide();
     }
     /// <summary>
