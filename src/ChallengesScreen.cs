@@ -42,6 +42,11 @@ public class ChallengesScreen : MonoBehaviour
 		InitializeScreen();
 	}
 
+	private void OnDestroy()
+	{
+		Messenger.RemoveListener(DodgeEventType.ChallengesRefreshed, InitializeScreen);
+	}
+
 	/// <summary>
 	/// Same text pass as InitializeScreen, but it returns when there is no ChallengeManager.
 	/// Single-round challenges get the simple text in any scene, and the reward display is left
