@@ -25,6 +25,8 @@ public class CharacterLoader : MonoBehaviour
     private VisualCharacter _visualCharacter;
     private Action<bool> _onCharacterLoaded;
     ResourceRequest asyncLoad;
+    private Coroutine _loadCoroutine;
+    private bool _asyncLoadPending;
     private Dictionary<string, GameObject> _loadedCharacters = new Dictionary<string, GameObject>();
 
     public Transform Pivot
@@ -105,8 +107,15 @@ public class CharacterLoader : MonoBehaviour
     public void LoadCharacterAsync(CharacterData pData, CameraLayout pCameraLayout, Action<bool> pCallback = null, FaceType pFace = FaceType.Default)
     {
         _onCharacterLoaded = pCallback;
-        StopCoroutine("LoadCharacterAsyncCoroutine");
-        StartCoroutine(LoadCharacterAsyncCoroutine(pData, pCameraLayout, pFace));
+        if (_loadCoroutine != null)
+        {
+            StopCoroutine(_loadCoroutine);
+            if (_asyncLoadPending)
+            {
+                _loadedCharacter = null;
+            }
+        }
+        _loadCoroutine = StartCoroutine(LoadCharacterAsyncCoroutine(pData, pCameraLayout, pFace));
     }
 
     public void ShowJumpIntro()
@@ -128,6 +137,7 @@ public class CharacterLoader : MonoBehaviour
 
                     string path = pData.GetMenuPrefabReference();
 
+                    _asyncLoadPending = true;
                     asyncLoad = Resources.LoadAsync<GameObject>(path);
                     asyncLoad.priority = 0;
                     while (!asyncLoad.isDone)
@@ -146,12 +156,17 @@ public class CharacterLoader : MonoBehaviour
                     _visualObject.transform.localScale = _defaultCharacter.transform.localScale;
                     _visualObject.transform.localRotation = _defaultCharacter.transform.localRotation;
                     _loadedCharacters.Add(pData.id, _visualObject);
+                    _asyncLoadPending = false;
                     _visualCharacter = _visualObject.GetComponent<VisualCharacter>();
                     _visualCharacter.SetFace(pFace);
                     if (_visualCharacter != null && _visualCharacter.CharacterAnimator.gameObject.GetComponent<MenuCharacter>() == null)
                     {
                         _characterAnimationController = 
                             _visualCharacter.CharacterAnimator.gameObject.AddComponent<MenuCharacter>();
+                        if (_tapAnimaterCharacter != null)
+                        {
+                            _tapAnimaterCharacter.AssignMenuCharacter(_characterAnimationController);
+                        }
                         _characterSounds =
                             _visualCharacter.CharacterAnimator.gameObject.AddComponent<VisualCharacterSounds>();
                     }
@@ -168,6 +183,7 @@ public class CharacterLoader : MonoBehaviour
                 }
                 else
                 {
+                    LoadLayout(pCameraLayout);
                     if (_onCharacterLoaded != null)
                     {
                         _onCharacterLoaded(true);
@@ -242,6 +258,10 @@ public class CharacterLoader : MonoBehaviour
                 _visualCharacter = o.Value.GetComponent<VisualCharacter>();
                 _visualCharacter.SetFace(pFace);
                 _characterAnimationController = _visualCharacter.CharacterAnimator.gameObject.GetComponent<MenuCharacter>();
+                if (_tapAnimaterCharacter != null)
+                {
+                    _tapAnimaterCharacter.AssignMenuCharacter(_characterAnimationController);
+                }
                 o.Value.SetActive(true);
                 return true;
             }
