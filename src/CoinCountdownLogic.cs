@@ -153,7 +153,7 @@ public class CoinCountdownLogic : PowerUpCountdownLogic
 				_fillImage.fillAmount = 0f;
 			}
 		}
-		else
+		else if ((bool)_fillImage)
 		{
 			_fillImage.fillAmount = 0f;
 		}
