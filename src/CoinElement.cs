@@ -67,6 +67,7 @@ public class CoinElement : PoolableObject
         _followCharacter = false;
 
         _followCharacterWhenLands = false;
+        _coinLanded = false;
 
         gameObject.SetActive(false);
         StopAllCoroutines();
