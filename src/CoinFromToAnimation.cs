@@ -124,7 +124,10 @@ public class CoinFromToAnimation : MonoBehaviour {
 
         for (int i = 0; i < _spawnedCoins.Count; i++)
         {
-            _initialPositions[i] = _spawnedCoins[i].transform.position;
+            if (_spawnedCoins[i] != null)
+            {
+                _initialPositions[i] = _spawnedCoins[i].transform.position;
+            }
         }
     }
 
