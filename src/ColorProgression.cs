@@ -42,8 +42,8 @@ public class ColorProgression : MonoBehaviour
             grid.color = themes[_currentIndex % themes.Count].gridColor;
             score.color = themes[_currentIndex % themes.Count].scoreTextColor;
 
-            // The score text is set to the theme index, not the score.
-            score.text = (_currentIndex % themes.Count).ToString();
+            // The score text is set to the player's score.
+            score.text = pScore.ToString();
 
             _currentIndex++;
         }
