@@ -56,6 +56,7 @@ public class ConnectToBackendButton : MonoBehaviour {
 
     private void OnPlayfabError(PlayFabError pError)
     {
+        LoadingBackEndMenuState.loogedInToPlayfab = false;
         _button.interactable = true;
 
         NotificationPopup.Instance.ShowOkPopUp(LocalizationManager.Instance.GetTranslation("LOGIN_ERROR"), Monetization.NotificationImageType.Error, true);
@@ -68,8 +69,8 @@ public class ConnectToBackendButton : MonoBehaviour {
 
     protected void GetCompleteInformation()
     {
-        // Marked logged in before the information request, so a failure there still skips login on
-        // the next try.
+        // Marked logged in before the information request; a failure there clears the flag so the
+        // next try logs in and loads the information again.
         LoadingBackEndMenuState.loogedInToPlayfab = true;
 
         BackEndConnector.Instance.GetCompleteBackEndInformation(OnInformationReturnedSuccesfully, OnPlayfabError);
