@@ -198,7 +198,6 @@ public class ConnectToFacebook
     protected void OnReloadInformationCompleted()
     {
         GetFacebookInformation();
-        ProcessCompleted(true);
     }
 
     /// <summary>
