@@ -316,13 +316,7 @@ public class EnvironmentController : MonoBehaviour
     {
         int currentState = pHeadStart / METERS_TO_CHANGE_STATE % 4;
 
-        // Indices 2 and 3 are lowered by one, so 3 maps to Snow and 2 to Desert.
-        if (currentState > 1)
-        {
-            currentState--;
-        }
-
-
+        // Indices already match the EnvironmentState order, so 3 maps to Lava and 2 to Snow.
         SetInitialState(FromIntToEnvironmentState(currentState));
     }
 
