@@ -435,7 +435,8 @@ public class GameData
 			}
 			else if (pGameMode == Rays.GameMode.MissionHard)
 			{
-				if (CharactersDataSet.Instance.GetCharactersAlife(Characters.CharacterType.Epic).Count > 0 || CharactersDataSet.Instance.GetCharactersAlife(Characters.CharacterType.Legendary).Count > 0)
+				if (CharactersDataSet.Instance.GetCharactersAlife(Characters.CharacterType.Epic).Count > 0 || CharactersDataSet.Instance.GetCharactersAlife(Characters.CharacterType.Legendary).Count > 0
+					|| CharactersDataSet.Instance.GetCharactersAlife(Characters.CharacterType.Master).Count > 0)
 				{
 					return true;
 				}
@@ -1488,14 +1489,13 @@ public class GameData
 	{
 		PlayerPrefs.DeleteAll();
 
-		// The new GameData is built from the inventory still held in memory, and only then is the
-		// bundled inventory loaded over it. PlayerPrefs was already cleared, so the stored copy is
-		// rewritten by ReadCharacterInventory.
+		// The bundled inventory is loaded first, and the new GameData is built from it. PlayerPrefs
+		// was already cleared, so the stored copy is rewritten by ReadCharacterInventory.
+		string newInventory = Resources.Load<TextAsset>(LOCAL_CHARACTERS_DATA_PATH).text;
+		ReadCharacterInventory(newInventory);
 		currentGameData = new GameData();
 		currentGameData.UnlockCharacter("base", true);
 		currentGameData.SelectedCharacterId = "base";
-		string newInventory = Resources.Load<TextAsset>(LOCAL_CHARACTERS_DATA_PATH).text;
-		ReadCharacterInventory(newInventory);
 		// Every change flag is raised so the following save pushes the whole reset state.
 		currentGameData.CharactersDataWasChanged = true;
 		currentGameData.CurrencyDataWasChanged = true;
