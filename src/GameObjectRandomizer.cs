@@ -45,6 +45,7 @@ public class GameObjectRandomizer : VisualRandomizer
     protected Vector3 _damageRotation = new Vector3();
     protected Vector3 _damagePosition = new Vector3();
     protected Vector3 _baseRotation = Vector3.zero;
+    private Vector3 _randomRotationEuler = Vector3.zero;
     /// <summary>
     /// This is static, so the alternating sign is shared by every instance.
     /// </summary>
@@ -77,7 +78,7 @@ public class GameObjectRandomizer : VisualRandomizer
     protected virtual void Start ()
     {
         RandomizeVisual();
-        _renderers = gameObject.GetComponentsInChildren<Renderer>();
+        _renderers = gameObject.GetComponentsInChildren<Renderer>(true);
 	}
 
     private void OnEnable()
@@ -141,6 +142,7 @@ public class GameObjectRandomizer : VisualRandomizer
                 // Random.Range with ints excludes 3, so only 0, 90 or 180 degrees occur.
                 gameObject.transform.localRotation = Quaternion.Euler(0, 90 * Random.Range(0, 3), 0);
             }
+            _randomRotationEuler = gameObject.transform.localRotation.eulerAngles;
             base.ApplyRandomRotation();
         }
     }
@@ -184,7 +186,7 @@ public class GameObjectRandomizer : VisualRandomizer
         if (_resetRotation)
         {
             _resetTime += Time.deltaTime;
-            transform.localRotation = Quaternion.Euler(Vector3.Lerp(_damageRotation, _baseRotation, _resetTime / TIME_TO_RESET));
+            transform.localRotation = Quaternion.Euler(Vector3.Lerp(_damageRotation + _randomRotationEuler, _baseRotation + _randomRotationEuler, _resetTime / TIME_TO_RESET));
             _objects[SelectedIndex].transform.localPosition = Vector3.Lerp(_damagePosition, _baseTargetPosition, _resetTime / TIME_TO_RESET);
             // Lerp clamps at TIME_TO_RESET, which is 0.2 s, but the flag clears only after 1 s, so
             // the pose holds at base for the rest.
@@ -246,7 +248,7 @@ public class GameObjectRandomizer : VisualRandomizer
 
     protected virtual void ApplyRotationDamage(Vector3 pDamageOrientation)
     {
-        transform.localRotation = Quaternion.Euler(GetDamageRotation(pDamageOrientation));
+        transform.localRotation = Quaternion.Euler(GetDamageRotation(pDamageOrientation) + _randomRotationEuler);
     }
 
     protected virtual void ApplyMovementDamageDamage(Vector3 pDamageOrigin)
