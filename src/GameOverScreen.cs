@@ -132,6 +132,7 @@ public class GameOverScreen : MonoBehaviour
     int _bonusNewRecordCoins;
 
     bool _quickStop;
+    bool _bonusesAwarded;
 
     [SerializeField]
     private BonusBadge[] _badges;
@@ -355,6 +356,7 @@ public class GameOverScreen : MonoBehaviour
         BackButtonHandler.Instance.AssignCallback(OnExitButtonPressed);
         _endlessDistanceText.OnFillCompleted = OnEndlessCounterFinished;
 
+        _bonusesAwarded = false;
         _rotation.ResetRotation();
         _characterLoader.LoadCharacter(GameData.currentGameData.SelectedCharacter, CharacterLoader.CameraLayout.ScoreCard);
 
@@ -593,6 +595,10 @@ public class GameOverScreen : MonoBehaviour
     /// </summary>
     public void AwardBonusCoins()
     {
+        if (_bonusesAwarded)
+            return;
+        _bonusesAwarded = true;
+
         var playerInfoNeedsServerUpdate = false;
 
         _bonusClassCoinsSoFar = GetClassBonusTotal();
@@ -1115,7 +1121,7 @@ public class GameOverScreen : MonoBehaviour
         if (!_quickStop)
             yield return new WaitForSeconds(SMALL_STEP_DIFFERENCE);
 
-        _currentPhase = ScreenPhase.EndlessFinished;
+        _currentPhase = ScreenPhase.EndlessBonusNewRecord;
 
         if(WonABonus())
         {

@@ -74,6 +74,9 @@ namespace Game.Tests
             Tap("gameOverRestartButton");
             Assert.Equal(coins + 55, Data.CoinsBalance);
             Assert.False(Active("gameOverRestartButton"));
+            // The mission popup's button pays through the same call; once paid, it pays nothing more.
+            UnityEngine.Object.FindObjectOfType<GameOverScreen>().AwardBonusCoins();
+            Assert.Equal(coins + 55, Data.CoinsBalance);
 
             Tap("heroPlayButton");
             Assert.True(Run.GameInProgress);
