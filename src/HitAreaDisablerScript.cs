@@ -115,6 +115,7 @@ public class HitAreaDisablerScript : SingleCellElement {
         ShowDestructionParticles();
         // Starts from full white so each fade begins at the same color.
         PaintVisuals(Color.white);
+        _currentLerpingTime = 0;
         _burnLerping = true;
     }
 
