@@ -141,8 +141,10 @@ public class HitAreaScript : MonoBehaviour
         set
         {
             _hasCharacter = value;
-            // Relocate gives the cell the character (also when the run places or pushes it), so a blast here finds it.
+            // Relocate gives the cell the character (also when the run places or pushes it), so a blast here finds it;
+            // a cell that loses it, as at a boost, no longer does.
             if (value) hitAreaWithPlayer = this;
+            else if (hitAreaWithPlayer == this) hitAreaWithPlayer = null;
         }
     }
 
@@ -311,6 +313,10 @@ public class HitAreaScript : MonoBehaviour
     public void RemoveCharacter()
     {
         _hasCharacter = false;
+        if (hitAreaWithPlayer == this)
+        {
+            hitAreaWithPlayer = null;
+        }
         _closeOneTimer.StartTiming(CLOSE_TIME, true);
     }
 
@@ -371,7 +377,10 @@ public class HitAreaScript : MonoBehaviour
                 {
                     _burnLerping = false;
                     _animatingColor = false;
-                    _dangerous = false;
+                    if (!_maintainingBossExplosionDanger)
+                    {
+                        _dangerous = false;
+                    }
                     PaintVisuals(CLEAR_COLOR);
                     return;
                 }
@@ -1177,7 +1186,7 @@ public class HitAreaScript : MonoBehaviour
             {
                 if (_coinElement == null)
                 {
-                    if ((GameManager.Instance.disablePositiveElements == false && pForceOverDisable == false) || (GameManager.Instance.disablePositiveElements == true && pForceOverDisable == true))
+                    if ((GameManager.Instance.disablePositiveElements == false && pForceOverDisable == false) || (GameManager.Instance.disablePositiveElements == true && pForceOverDisable == true) || (GameManager.Instance.disablePositiveElements == false && pForceOverDisable == true))
                     {
                         GameObject lNewElement = CreateAndLocallyPosition(PoolableObjectType.Coin, _coinPrefab, Vector3.zero, Vector3.zero);
                         _coinElement = lNewElement.GetComponent<CoinElement>();
