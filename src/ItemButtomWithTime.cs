@@ -21,7 +21,7 @@ public class ItemButtomWithTime : ItemButtom
         if (_progressSource != null)
         {
             // Gems
-            if (item.costType == InventoryItemType.Gems)
+            if (GetCostType() == InventoryItemType.Gems)
             {
                 lCost = (int)Mathf.Max(MIN_COST, (float)(_progressSource.Pending() * BackendGameData.Instance.GetIntKey(BackendGameData.Variables.GEMS_TIME_CONVERSION, 1)));
             }
