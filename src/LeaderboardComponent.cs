@@ -163,8 +163,8 @@ public class LeaderboardComponent : MonoBehaviour
         else
         {
             _connectButton.gameObject.SetActive(false);
-			// The loading text object is left in whatever active state it already had; only its
-			// key changes.
+			// The loading text object is shown with the connection error key.
+			loadingText.gameObject.SetActive(true);
 			loadingText.TextKey = ERROR_CONNECTING_WITH_SOCIAL;
         }
     }
