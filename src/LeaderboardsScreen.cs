@@ -66,16 +66,21 @@ public class LeaderboardsScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on Awake and again on every Show, so the button and toggle listeners are added again
-    /// each time.
+    /// Runs on Awake and again on every Show; each listener is removed before it is added, so it
+    /// stays registered once.
     /// </summary>
     private void Init()
     {
+        _globalButton.onClick.RemoveListener(OnGlobalButtonPressed);
         _globalButton.onClick.AddListener(OnGlobalButtonPressed);
+        _regionalButton.onClick.RemoveListener(OnRegionalButtonPressed);
         _regionalButton.onClick.AddListener(OnRegionalButtonPressed);
+        _friendsButton.onClick.RemoveListener(OnFriendsButtonPressed);
         _friendsButton.onClick.AddListener(OnFriendsButtonPressed);
         _regionalText.text = LocalizationManager.Instance.GetTranslation(REGION_LOC_KEY);
+        _bestScoreToggle.onValueChanged.RemoveListener(OnBestScoreValueChanged);
         _bestScoreToggle.onValueChanged.AddListener(OnBestScoreValueChanged);
+        _longestDistanceToggle.onValueChanged.RemoveListener(OnLongestDistanceValueChanged);
         _longestDistanceToggle.onValueChanged.AddListener(OnLongestDistanceValueChanged);
 
         if (SocialManager.HasValidRegion())
@@ -228,6 +233,7 @@ public class LeaderboardsScreen : MonoBehaviour
     /// </summary>
     public void SelectInitialLeaderboard()
     {
+        _selectedType = LeaderboardType.Score;
         _bestScoreToggle.isOn = true;
         _longestDistanceToggle.isOn = false;
 
