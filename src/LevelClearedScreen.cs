@@ -74,8 +74,8 @@ public class LevelClearedScreen : MonoBehaviour
         AudioManager.Instance.StartMissonWonMusic ();
 		AudioManager.Instance.PlayAudio (AudioTracks.CompletedMission);
 
-		// Rewards and analytics run only when an inventory controller exists, but the prize code
-		// further down uses it either way.
+		// Rewards and analytics run only when an inventory controller exists; the prize code
+		// further down checks for it as well.
 		if (InventoryController.Instance != null) 
 		{
 			InventoryController.Instance.UpdateInventory(pNumberCoins, InventoryItemType.Coins, "Coins from level", "Level", false);
@@ -113,7 +113,8 @@ public class LevelClearedScreen : MonoBehaviour
 			_characterLoader.LoadCharacter (GameData.currentGameData.SelectedCharacterId, CharacterLoader.CameraLayout.CharacterSelect, FaceType.Default);
 			MenuCharacter _character = _characterLoader.CharacterAnimationController;
 			CharacterData _character2Unlock = CharactersDataSet.Instance.GetRandomCharacterToUnlock (LockFilter.All, CharacterData.FromPrizeTypeToCharacterType(_prizeType), GameData.currentGameData.SelectedCharacter.colorType, false);
-			InventoryController.Instance.StartDefrostingCharacter (_character2Unlock.id);
+			if (InventoryController.Instance != null)
+				InventoryController.Instance.StartDefrostingCharacter (_character2Unlock.id);
 			_magicCube.UpdateCube (_character2Unlock);
 			_character.PlayAnimation (MenuCharacter.CharacterAnimation.JumpIntro);
 		} 
