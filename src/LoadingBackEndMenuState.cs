@@ -145,7 +145,6 @@ public class LoadingBackEndMenuState : Rays.MenuState
 
     protected void OnInfoReturned()
     {
-        _shouldTimeOut = false;
 
         // Minimum allowed version; a non-empty Android override replaces it.
         string disableBundleValue = BackendGameData.Instance.GetStringKey(BackendGameData.Variables.CURRENT_GAME_VERSION, string.Empty);
@@ -155,12 +154,25 @@ public class LoadingBackEndMenuState : Rays.MenuState
             disableBundleValue = platformOverrideBundleValue;
 
         // Both strings need at least three dotted integer parts, or int.Parse or the indexing
-        // throws, and an empty value fails here.
+        // throws, and an empty value fails here; the catch below then skips the check.
         var splitDisabledValue = disableBundleValue.Split('.');
         var splitAppValue = Application.version.Split('.');
 
-        var intSplitDisabledValue = new int[] { int.Parse(splitDisabledValue[0]), int.Parse(splitDisabledValue[1]), int.Parse(splitDisabledValue[2]) };
-        var intSplitAppValue = new int[] { int.Parse(splitAppValue[0]), int.Parse(splitAppValue[1]), int.Parse(splitAppValue[2]) };
+        int[] intSplitDisabledValue;
+        int[] intSplitAppValue;
+        try
+        {
+            intSplitDisabledValue = new int[] { int.Parse(splitDisabledValue[0]), int.Parse(splitDisabledValue[1]), int.Parse(splitDisabledValue[2]) };
+            intSplitAppValue = new int[] { int.Parse(splitAppValue[0]), int.Parse(splitAppValue[1]), int.Parse(splitAppValue[2]) };
+        }
+        catch (System.Exception)
+        {
+            // Unusable version values: continue without the check, keeping the timeout as a fallback.
+            ContinueToMainMenu();
+            return;
+        }
+
+        _shouldTimeOut = false;
 
         int comparison = 0;
         // Compares major, minor, patch in order and stops at the first difference, e.g. 1.4.0

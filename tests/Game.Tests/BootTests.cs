@@ -53,6 +53,13 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVersionThatIsNotThreeNumbersSkipsTheCheck()
+        {
+            Application.version = "1.0";
+            Boot();
+        }
+
+        [Fact]
         public void BalancesUnlocksWorkbenchesAndSquadsSurviveARestart()
         {
             Boot();
