@@ -517,9 +517,12 @@ public class MainCharacter : GameElement
         RefreshSelectedCharacter(true);
         _gear.ActivateShield();
         // StopAllCoroutines also cancels any pending invulnerability, squad restore or transition
-        // routine, so their flags stay as they were when stopped. The explosion idle timer is then
+        // routine, so their flags are cleared here. The explosion idle timer is then
         // started again.
         StopAllCoroutines();
+        _invulnerable = false;
+        _onTransition = false;
+        GameManager.Instance.GamePausedByPowerUp = false;
         StartCoroutine(ExplosionTimer());
         // The integer upper bound of Random.Range is exclusive, so this chooses idle 0 or 1.
         _animator.SetInteger(IDLE_SELECTION, Random.Range(0, numberOfIdles));
@@ -698,8 +701,8 @@ public class MainCharacter : GameElement
                     _trailEffect.StartFollowing(_currentCell.transform.position, Vector3.zero);
                     if (_onCubezillaMode)
                     {
-                        // In giant mode the trail scale is doubled each move from its current
-                        // value, not from a fixed base.
+                        // In giant mode the trail scale is doubled from its base scale.
+                        _trailEffect.ResetScale();
                         _trailEffect.transform.localScale = _trailEffect.transform.localScale * 2;
                     }
                     else
