@@ -116,6 +116,7 @@ public class MainMenuScreen : CubitosScreen {
         }
 
         if(showTimer) {
+            objectBox.SetActive(true);
             // One hour or more reads as hours:minutes and less reads as minutes:seconds, e.g.
             // 1h05m30s gives "01:05" and 4m07s gives "04:07". Hours drops whole days, so 25h shows
             // "01:00".
