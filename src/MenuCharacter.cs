@@ -157,9 +157,9 @@ public class MenuCharacter : MonoBehaviour
     IEnumerator ResumeAlternateIdle()
     {
         yield return new WaitForSeconds(TIME_TO_RESUME_IDLE_CHANGER);
-        // The new coroutine handle is not stored in _idleChangerCoroutine, so a later manual call
-        // stops only the resume routine. OnDisable's StopAllCoroutines still ends it.
-        StartCoroutine(AlternateIdle(false));
+        // The new coroutine handle is stored in _idleChangerCoroutine, so a later manual call
+        // stops it. OnDisable's StopAllCoroutines still ends it.
+        _idleChangerCoroutine = StartCoroutine(AlternateIdle(false));
     }
 
     IEnumerator AlternateIdle(bool pRandomizeStart)
