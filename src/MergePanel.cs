@@ -222,6 +222,8 @@ public class MergePanel : MonoBehaviour
     public void CompleteMerge()
     {
         Characters.CharacterData mergeResult = ExecuteMerge();
+        if (mergeResult == null)
+            return;
         Messenger.Broadcast(DodgeEventType.MergedCharacter);
         Rays.AudioManager.Instance.PlayAudio(Rays.AudioTracks.MergeButton);
         AnalyticsMergedCharacter(mergeResult);
