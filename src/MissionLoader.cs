@@ -354,9 +354,9 @@ public class MissionLoader : MonoBehaviour {
         _loader.color = _fillingColor;
 
         SetFillAmount(_startPoint);
-        // Runs until the fill exactly equals the target, so the curve must reach 1 at its end, or
-        // the loop will not stop.
-        while (_loader.fillAmount != _targetValue)
+        // Runs for the full duration, then the fill is set to the target so it ends exactly
+        // there.
+        while (currentTime < duration)
         {
             SetFillAmount(   Mathf.Lerp(_startPoint, _targetValue, _animCurve.Evaluate(currentTime / duration)));
             currentTime += Time.deltaTime;
@@ -364,6 +364,7 @@ public class MissionLoader : MonoBehaviour {
             yield return new WaitForSeconds(Time.deltaTime);
         }
 
+        SetFillAmount(_targetValue);
         _loader.color = _normalColor;
         OnFillingComplete();
     }
