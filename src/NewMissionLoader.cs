@@ -35,9 +35,9 @@ public class NewMissionLoader : MonoBehaviour
         // Both sides show the total, so the counter reads full at first whatever coins were passed
         // in.
         _coinsTotalCounter.text = total.ToString() + "/" + total.ToString();
-        // Integer division: 50 / 100 gives 0, so the bar is either empty or full until a value at
+        // Float division: 50 / 100 gives 0.5, so the bar shows partial progress until a value at
         // or above the cost gives 1.
-        _fillbar.fillAmount = pOldAmountOfCoins / total;
+        _fillbar.fillAmount = (float)pOldAmountOfCoins / total;
 
         if (_fillbar.fillAmount >= 1)
         {
@@ -63,7 +63,7 @@ public class NewMissionLoader : MonoBehaviour
     {
         var total = Characters.CharacterData.GetMissionCost(GameData.currentGameData.FillingGameMode);
         _coinsTotalCounter.text = pNumberOfCoins.ToString() + "/" + total.ToString();
-        _fillbar.fillAmount = pNumberOfCoins / total;
+        _fillbar.fillAmount = (float)pNumberOfCoins / total;
         if (_fillbar.fillAmount >= 1)
             return true;
 
@@ -74,7 +74,7 @@ public class NewMissionLoader : MonoBehaviour
     {
         var total = Characters.CharacterData.GetMissionCost(GameData.currentGameData.FillingGameMode);
         _coinsTotalCounter.text = pAmountOfCoins.ToString() + "/" + total.ToString();
-        _fillbar.fillAmount = pAmountOfCoins / total;
+        _fillbar.fillAmount = (float)pAmountOfCoins / total;
         if (_fillbar.fillAmount >= 1)
             return true;
 
@@ -104,7 +104,7 @@ public class NewMissionLoader : MonoBehaviour
         UpdateBadges(pCurrentCoinsBalance);
 
         var total = Characters.CharacterData.GetMissionCost(GameData.currentGameData.FillingGameMode);
-        _fillbar.fillAmount = pCurrentCoinsBalance / total;
+        _fillbar.fillAmount = (float)pCurrentCoinsBalance / total;
 
         if (_fillbar.fillAmount >= 1)
         {
