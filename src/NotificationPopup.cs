@@ -329,17 +329,16 @@ public class NotificationPopup : MonoBehaviour
         {
             _onPurchaseCanceled();
         }
-
-        BackButtonHandler.Instance.RestoreOldCallback();
     }
 
     public void Hide()
     {
-        // The index is only lowered when this popup raised it, so calling Hide twice does not push
-        // other menus behind.
+        // The index is only lowered and the back button only handed back when this popup raised
+        // and took them, so calling Hide twice does not push other menus behind.
         if(_displayed)
         {
             MenusController.FRONT_INDEX--;
+            BackButtonHandler.Instance.RestoreOldCallback();
         }
         _canvas.sortingOrder = MenusController.FRONT_INDEX;
         _displayed = false;

@@ -250,7 +250,11 @@ namespace Game.Tests
             Tap("pauseButton", "exitButton", "noButton");
             Assert.Equal("InGame", SceneManager.GetActiveScene().name);
             Assert.True(Run.GamePaused);
-            Tap("exitButton", "yesButton");
+            // The answered question leaves the back key to the pause screen, which resumes.
+            Input.PressKey(KeyCode.Escape);
+            EngineLoop.Run(4f);
+            Assert.False(Run.GamePaused);
+            Tap("pauseButton", "exitButton", "yesButton");
             for (int i = 0; i < 10 && SceneManager.GetActiveScene().name != "Menus"; i++) EngineLoop.Run(0.5f);
             EngineLoop.Run(2f);
             Assert.Equal("MainMenuState", MenusController.Instance.CurrentState.GetStateName());
