@@ -136,6 +136,7 @@ namespace Notifications
                     _animatorController.SetBool(ACTIVE_BOOL, true);
                     // Each notice starts its own timer; the next dequeue waits for the animator to
                     // reach "Out" again.
+                    StopAllCoroutines();
                     StartCoroutine(HideRoutine(_currentNotification.time));
                 }
             }
@@ -174,7 +175,7 @@ namespace Notifications
 
         private bool IsFree()
         {
-            return _animatorController.GetCurrentAnimatorStateInfo(0).IsTag("Out");
+            return !_animatorController.GetBool(ACTIVE_BOOL) && _animatorController.GetCurrentAnimatorStateInfo(0).IsTag("Out");
         }
     }
 
