@@ -90,7 +90,7 @@ public class PelratraBackEndManager
     {
         _onAccountInfoReturnSuccess = pSuccessCallback;
        
-        PlayfabManager.Instance.GetAccountInfo(GameData.currentGameData.PlayfabUserId, OnInfoAccountReturned, OnApiCallError);
+        PlayfabManager.Instance.GetAccountInfo(GameData.currentGameData.PlayfabUserId, OnInfoAccountReturned, pErrorCallback);
     }
     public static void OnInfoAccountReturned(GetAccountInfoResult pResult)
     {
@@ -143,7 +143,7 @@ public class PelratraBackEndManager
 
         _onInventoryRecieved = pSuccessCallback;
         GetUserInventoryRequest request = new GetUserInventoryRequest();
-        PlayFabClientAPI.GetUserInventory(request, OnInventoryRecievedCallback, OnApiCallError);
+        PlayFabClientAPI.GetUserInventory(request, OnInventoryRecievedCallback, pErrorCallback);
         return true;
     }
 
@@ -246,7 +246,7 @@ public class PelratraBackEndManager
             }
         }
         
-        if (error)
+        if (!error)
         {
             PlayerPrefs.SetInt(PUBLISHER_USER_DATA_VERSION_KEY, (int)pResult.DataVersion);
             
