@@ -255,8 +255,7 @@ namespace PlayFabPelratra
         }
 
         /// <summary>
-        /// Both branches always send StartPosition 0, so pStartPosition has no effect on the
-        /// result.
+        /// Both branches send pStartPosition as the StartPosition of the request.
         /// </summary>
         public void LoadLeaderboard(string pLeaderboardId, int pStartPosition, int pNumberOfUsers, bool pOnlyFriends, Action<GetLeaderboardResult> pResultCallback, Action<PlayFabError> pErrorCallback)
         {
@@ -265,7 +264,7 @@ namespace PlayFabPelratra
                 GetFriendLeaderboardRequest request = new GetFriendLeaderboardRequest()
                 {
                     MaxResultsCount = pNumberOfUsers,
-                    StartPosition = 0,
+                    StartPosition = pStartPosition,
                     StatisticName = pLeaderboardId,
                     IncludeFacebookFriends = true,
                     ProfileConstraints =  new PlayerProfileViewConstraints
@@ -284,7 +283,7 @@ namespace PlayFabPelratra
                 GetLeaderboardRequest request = new GetLeaderboardRequest()
                 {
                     MaxResultsCount = pNumberOfUsers,
-                    StartPosition = 0,
+                    StartPosition = pStartPosition,
                     StatisticName = pLeaderboardId,
                     ProfileConstraints = new PlayerProfileViewConstraints
                     {
