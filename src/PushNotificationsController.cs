@@ -99,7 +99,7 @@ public class PushNotificationsController : MonoBehaviour
 
     public void OnMessageReceived(object sender, Firebase.Messaging.MessageReceivedEventArgs e)
     {
-        NotificationPopup.Instance.ShowOkPopUp("Received a new message from: " + e.Message.RawData, Monetization.NotificationImageType.None);
+        NotificationPopup.Instance.ShowOkPopUp("Received a new message from: " + e.Message.From, Monetization.NotificationImageType.None);
         UnityEngine.Debug.Log("Received a new message from: " + e.Message.From);
     }
 
