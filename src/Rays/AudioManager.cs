@@ -66,6 +66,7 @@ namespace Rays
         private float _musicVolume = .9f;
         private float _sfxVolume = 1f;
         private bool _pitchModifierActive;
+        private bool _muted;
 
         [SerializeField]
         private AudioMixerGroup _pitchMixer;
@@ -86,7 +87,7 @@ namespace Rays
             
             // Only the first instance survives scene loads and builds sources. Later copies are
             // destroyed at once, so sources are never duplicated.
-            if (_instance == null)
+            if (_instance == null || _instance == this)
             {
                 DontDestroyOnLoad(gameObject);
                 _instance = this;
@@ -176,6 +177,7 @@ namespace Rays
         public void PlayAudio(AudioClip pTrack, bool pLoop = false, bool pSingle = false, float pVolume = 1f)
         {
             _externalAudioSource.clip = pTrack;
+            _externalAudioSource.volume = _muted ? 0f : _sfxVolume;
             _externalAudioSource.Play();
         }
 
@@ -223,14 +225,14 @@ namespace Rays
                         mySource.clip = targetTrack.GetAudioClip();
                         mySource.loop = pLoop;
                         mySource.Play();
-                        mySource.volume = _sfxVolume;
+                        mySource.volume = _muted ? 0f : _sfxVolume;
                     }
                     return;
                 }
                 else
                 {
                     mySource.loop = pLoop;
-                    mySource.volume = _sfxVolume;
+                    mySource.volume = _muted ? 0f : _sfxVolume;
 
                     mySource.clip = targetTrack.GetAudioClip();
                     // Looping needs Play, because PlayOneShot does not loop.
@@ -299,6 +301,7 @@ namespace Rays
 
         public void Mute(bool pMute)
         {
+            _muted = pMute;
             // Muting zeroes the sources but keeps _sfxVolume and _musicVolume, so they can be
             // restored afterwards.
             if (pMute)
@@ -348,7 +351,7 @@ namespace Rays
         {
             _musicPlayer.clip = _mainMenuMusic;
 
-            _musicPlayer.volume = _musicVolume;
+            _musicPlayer.volume = _muted ? 0f : _musicVolume;
             PlayMusic();
         }
 
@@ -356,7 +359,7 @@ namespace Rays
         {
             _musicPlayer.clip = _endlessMusic;
 
-            _musicPlayer.volume = _musicVolume;
+            _musicPlayer.volume = _muted ? 0f : _musicVolume;
 
             PlayMusic();
         }
@@ -365,7 +368,7 @@ namespace Rays
         {
             _musicPlayer.clip = _missionLostMusic;
 
-            _musicPlayer.volume = _musicVolume;
+            _musicPlayer.volume = _muted ? 0f : _musicVolume;
 
             PlayMusic();
         }
@@ -374,7 +377,7 @@ namespace Rays
         {
             _musicPlayer.clip = _missionWonMusic;
 
-            _musicPlayer.volume = _musicVolume;
+            _musicPlayer.volume = _muted ? 0f : _musicVolume;
 
             PlayMusic();
         }
@@ -407,7 +410,7 @@ namespace Rays
                 }
             }
 
-            _musicPlayer.volume = _musicVolume;
+            _musicPlayer.volume = _muted ? 0f : _musicVolume;
             PlayMusic();
         }
 
