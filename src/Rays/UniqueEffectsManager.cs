@@ -58,12 +58,11 @@ namespace Rays
             }
             else
             {
-                // A rejected request still fires the pending callback and clears the flag, so
+                // A rejected request still fires its own callback and leaves the flag set, so
                 // whoever waits on that callback is released instead of staying paused.
-                _showingBanner = false;
-                if (_onBannerFinishedCallback != null)
+                if (pOnBannerFinishedCallback != null)
                 {
-                    _onBannerFinishedCallback();
+                    pOnBannerFinishedCallback();
                 }
                 Debug.LogWarning("Banners manager is already displaying another banner");
             }
@@ -124,8 +123,7 @@ namespace Rays
             {
                 _onBannerFinishedCallback();
             }
-            // Cleared after the call so a later rejection in ShowBanner cannot fire the same
-            // callback twice.
+            // Cleared after the call so the completed banner's callback cannot fire again.
             _onBannerFinishedCallback = null;
             _showingBanner = false;
         }
