@@ -325,5 +325,6 @@ public class ReviveComponent : MonoBehaviour
 	{
 		_data = null;
 		_isComponentActive = false;
+		_pendingForUpdate = false;
 	}
 }
