@@ -138,12 +138,12 @@ public class RowHandler : MonoBehaviour
 
 
     /// <summary>
-    /// Casts a cell-sized box from the row origin to the right across rowWidth cells, hitting only
+    /// Casts a cell-sized box from the row origin to the right across lengthRow cells, hitting only
     /// layers in _laserEffectMask.
     /// </summary>
     public void LogicalLaser(bool forceDeath = false, bool hideCharacter = false){
-        // The cast length uses rowWidth even when lengthRow was taken from staticMissionColumns.
-        RaycastHit2D[] col = Physics2D.BoxCastAll(transform.position, new Vector2(GameManager.GRID_ELEMENT_WIDTH, GameManager.GRID_ELEMENT_HEIGHT), 0f, Vector2.right, GameManager.Instance.rowWidth * GameManager.GRID_ELEMENT_WIDTH, _laserEffectMask);
+        // The cast length uses lengthRow, so static missions cover their own column count.
+        RaycastHit2D[] col = Physics2D.BoxCastAll(transform.position, new Vector2(GameManager.GRID_ELEMENT_WIDTH, GameManager.GRID_ELEMENT_HEIGHT), 0f, Vector2.right, lengthRow * GameManager.GRID_ELEMENT_WIDTH, _laserEffectMask);
 
 
         for(int i = 0; i < col.Length; i ++)
