@@ -51,11 +51,13 @@ public class SaveLoadManager : MonoBehaviour
 			} catch (SerializationException except)  
 			{
 				Debug.Log ("Could not load save data, error type: " + except.GetType ());
+				file.Close ();
 				File.Delete (Application.persistentDataPath + "/savedGames.gd");
 				GameData.ResetData (false);	
 			} catch (IOException except) 
 			{
 				Debug.Log ("Could not load save data, error type: " + except.GetType ());
+				file.Close ();
 				File.Delete (Application.persistentDataPath + "/savedGames.gd");
 				GameData.ResetData (false);	
 			}
