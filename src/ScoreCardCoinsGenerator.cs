@@ -68,6 +68,13 @@ public class ScoreCardCoinsGenerator : MonoBehaviour
 	/// </summary>
 	public void SpawnAnimatedCoins(int pNumberCoins, MenuCharacter pCharacter, Action<int> pOnCounterUpdated, Action pOnSequenceFinished)
 	{
+		for (int i = 0; i < _coins.Count; i++) 
+		{
+			if (_coins [i] != null) 
+			{
+				_coins [i].StopAll ();
+			}
+		}
 		_coins.Clear();
 		_generateCoinEffectEnabled = true;
 		_initNumberOfCoins = 0;
