@@ -43,11 +43,13 @@ public class SingleSquadMemberVisualization : MonoBehaviour
         // their slot.
         _active = true;
 
-        // _data is not loaded on this path, so SelectCharacter on a slot that was first shown dead
-        // reads stale or null data.
+        // _data is loaded on this path too, so SelectCharacter on a slot that was first shown dead
+        // reads the current character's data.
         if (!pAlive)
         {
+            _data = CharactersDataSet.Instance.GetCharacter(pCharacterId);
             _characterImage.enabled = false;
+            _frame.gameObject.SetActive(true);
             _frame.sprite = _deadFrame;
         }
         else
@@ -117,13 +119,16 @@ public class SingleSquadMemberVisualization : MonoBehaviour
     }
 
     /// <summary>
-    /// Indexes _colorFrames with no NONE check, unlike UpdateSquadMemberVisualization.
+    /// Indexes _colorFrames with the same NONE check as UpdateSquadMemberVisualization.
     /// </summary>
     public void SelectCharacter()
     {
         _characterImage.enabled = true;
         _frame.gameObject.SetActive(false);
-        _colorFrames[(int)_data.colorType].SetActive(true);
+        if (_data != null && _data.colorType != CharacterColor.None)
+        {
+            _colorFrames[(int)_data.colorType].SetActive(true);
+        }
         _selectedBorder.SetActive(true);
     }
 }

@@ -63,14 +63,22 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        [Fact]
-        public void InAMissionABlastOnTheHeroBringsOnTheNextSquadMember()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void InAMissionABlastOnTheHeroBringsOnTheNextSquadMember(bool nextShownDead)
         {
             for (int i = 0; i < 20 && MenusController.Instance == null; i++) EngineLoop.Run(1f);
             EngineLoop.Run(2f);
             foreach (string id in new[] { "rc1", "rc2" }) GameData.currentGameData.UnlockCharacter(id);
             GameData.currentGameData.SquadSlots[0].AssignCharacter("rc1");
             GameData.currentGameData.SquadSlots[1].AssignCharacter("rc2");
+            if (nextShownDead)
+            {
+                // A bought slot whose member died in an earlier run: the strip shows it dead, then selects it.
+                GameData.currentGameData.SquadSlots[1].WasPurchased = true;
+                GameData.currentGameData.GetCharacterAliveData("rc2").KillCharacter();
+            }
             GameManager.currentGameMode = GameMode.MissionEasy;
             SceneManager.LoadScene("InGame");
             EngineLoop.Run(1f);
