@@ -46,7 +46,7 @@ public class SmartHole : MonoBehaviour
 					return;
 				}
 				else if (!pHasFloorLeft &&
-						 pHasFloorDiagonalRight && !pHasFloorRight)
+						 pHasFloorDiagonalRight && !pHasFloorRight && !pHasFloorDiagonalLeft)
 				{
 					_renderer.sprite = spriteSet[5];
 					return;
@@ -58,7 +58,7 @@ public class SmartHole : MonoBehaviour
 					return;
 				}
 				else if (!pHasFloorRight &&
-						 pHasFloorDiagonalLeft && !pHasFloorLeft)
+						 pHasFloorDiagonalLeft && !pHasFloorLeft && !pHasFloorDiagonalRight)
 				{
 					_renderer.sprite = spriteSet[7];
 					return;
