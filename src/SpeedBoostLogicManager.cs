@@ -164,6 +164,7 @@ public class SpeedBoostLogicManager : Rays.PowerUpCountdownLogic
                 FreezeCountdownLogic.Instance.ForceStop();
 
                 VignetteScript.Instance.TurnVisible(_vignetteColor);
+                _targetMetter = distance;
                 GameManager.Instance.Boost(distance);
                 PowerUpStarted();
                 _isActive = true;
