@@ -65,12 +65,12 @@ public class SplashScreenElement : MonoBehaviour
 
     private void Update()
 	{
-		if (Input.GetKeyDown(KeyCode.A))
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.A))
 		{
 			StartElement(TEMPVIDEOENDED);
 		}	
 		
-		if (Input.GetKeyDown(KeyCode.B))
+		if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.B))
 		{
 			CleanRenderTexture();
 		}
