@@ -68,8 +68,8 @@ public class SquadSlotButton : MonoBehaviour {
         _selectTrueButton.onClick.AddListener(OnDeleteButtonPressed);
         if (_showButton != null)
         {
-            // This listener is added without clearing first, so each call of Initialize adds one
-            // more ShowBuyRentPopup handler.
+            // Removed before adding, so each call of Initialize leaves one ShowBuyRentPopup handler.
+            _showButton.onClick.RemoveListener(ShowBuyRentPopup);
             _showButton.onClick.AddListener(ShowBuyRentPopup);
         }
 
@@ -142,8 +142,9 @@ public class SquadSlotButton : MonoBehaviour {
         }
 
 
-        // Added on every Initialize without clearing, so repeat calls make one click select the
+        // Removed before adding, so repeat calls of Initialize do not make one click select the
         // slot more than once.
+        _selectButton.GetComponent<Button>().onClick.RemoveListener(OnButtonSelected);
         _selectButton.GetComponent<Button>().onClick.AddListener(OnButtonSelected);
         // With only one character owned, the first slot must keep it, so its delete button stays
         // hidden.
