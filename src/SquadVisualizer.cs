@@ -56,6 +56,7 @@ public class SquadVisualizer : MonoBehaviour {
                 {
                     squadMembers[i].UpdateSquadMemberVisualization(squadSlot.CurrentCharacter, character.IsAlive, true);
                     hasFoundFirstAlive = true;
+                    _currentCharacter = i;
                 }
                 else
                 {
@@ -80,8 +81,8 @@ public class SquadVisualizer : MonoBehaviour {
         {
             if(squadMembers[i].HasACharacter)
             {
-                // Assumes the selected slot matches the index; after InitialSetup picks a later
-                // first-alive slot, _currentCharacter still starts at 0.
+                // Assumes the selected slot matches the index; InitialSetup sets _currentCharacter
+                // to the first-alive slot it selects.
                 if (_currentCharacter == i)
                 {
                     squadMembers[i].SelectCharacter();
