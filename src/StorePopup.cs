@@ -230,7 +230,7 @@ public class StorePopup : MonoBehaviour
         
         for (int i = 0; i < items.Length; i++)
         {
-            Destroy(items[i]);
+            DestroyImmediate(items[i].gameObject);
         }
 
         for (int i = 0; i < _gemsSkus.Count; i++)
@@ -256,11 +256,14 @@ public class StorePopup : MonoBehaviour
     private void OnValidate()
     {
         // Acts as a one-shot inspector button: the flag is cleared so the build runs once per
-        // toggle.
+        // toggle. The editor allows no object to be destroyed during OnValidate, so the build runs
+        // right after it.
         if (_loadSkus)
         {
             _loadSkus = false;
-            LoadSkusOnEditor();
+#if UNITY_EDITOR
+            UnityEditor.EditorApplication.delayCall += LoadSkusOnEditor;
+#endif
         }
     }
 }
