@@ -32,11 +32,11 @@ public class TextCounter : MonoBehaviour
 		get
 		{
 			if (_valueText.text == string.Empty) return 0;
-			int value = 0;
-			int.TryParse(_valueText.text, out value);
-			return value;
+			return _intValue;
 		}
 	}
+
+	private int _intValue;
 
     [SerializeField]
     private string _format;
@@ -148,6 +148,7 @@ public class TextCounter : MonoBehaviour
 
 	private void SetValueText(int pValue)
 	{
+		_intValue = pValue;
         if (_format == string.Empty)
         {
             _valueText.text = _prefix + pValue.ToString(new CultureInfo(LocalizationManager.Instance.GetTranslation("LOCALE"))) + _suffix;
