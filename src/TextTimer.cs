@@ -37,17 +37,17 @@ public class TextTimer : MonoBehaviour
         TimeSpan time = pTime;
         string text = string.Empty;
 
-        if(time.TotalDays > 1)
+        if(time.TotalDays >= 1)
         {
             text += time.Days + " " + LocalizationManager.Instance.GetTranslation("DAYS_SEPARATOR") + " ";
             text += time.Hours + " " + LocalizationManager.Instance.GetTranslation("HOURS_SEPARATOR");
         }
-        else if(time.TotalHours > 1)
+        else if(time.TotalHours >= 1)
         {
             text += time.Hours + " " + LocalizationManager.Instance.GetTranslation("HOURS_SEPARATOR") + " ";
             text += time.Minutes + " " + LocalizationManager.Instance.GetTranslation("MINUTES_SEPARATOR");
         }
-        else if(time.TotalMinutes > 1)
+        else if(time.TotalMinutes >= 1)
         {
             text += time.Minutes + " " + LocalizationManager.Instance.GetTranslation("MINUTES_SEPARATOR") + " ";
             text += time.Seconds + " " + LocalizationManager.Instance.GetTranslation("SECONDS_SEPARATOR");
