@@ -11,7 +11,7 @@ public class TextureGrassRandomizer : TextureRandomizer
 		// TextureRandomizer.UpdateVisual, so its rotation and ease-back reset are skipped.
 		if (GameManager.currentGameMode != Rays.GameMode.Endless && _texturesMission.Count > 0)
 		{
-			_mainRenderer.material.mainTexture = _textures[SelectedIndex];
+			_mainRenderer.material.mainTexture = _texturesMission[SelectedIndex % _texturesMission.Count];
 			return;
 		}
 
