@@ -137,16 +137,27 @@ public class TimeFreezeCountdownLogic : PowerUpCountdownLogic
 	}
 
 	/// <summary>
-	/// Ends the power without the vignette, event or character-state steps that OnTimerFinished
-	/// performs.
+	/// Ends the power, clearing the vignette and telling listeners if it was running, without the
+	/// character-state steps that OnTimerFinished performs.
 	/// </summary>
 	public void ForceStop()
 	{
+		bool wasActive = _isActive;
 		_baseImage.enabled = false;
 		_powerUpTimer.Stop();
 		_isActive = false;
 		GameManager.Instance.Character.EnableCharacterBells(false);
 		PowerUpEnded();
+
+		if (wasActive)
+		{
+			VignetteScript.Instance.TurnInvisible();
+
+			if (onTimeFreeze != null)
+			{
+				onTimeFreeze(false);
+			}
+		}
 	}
 
 	private void UpdateVisuals()
