@@ -60,7 +60,8 @@ public class TreeCharacterButton : MonoBehaviour
 		_data = CharactersDataSet.Instance.GetCharacter(_cubeId);
 		_isUnlock = GameData.currentGameData.IsCharacterUnlocked(_cubeId);
 		_selectedGameObject.SetActive(false);
-		_warning.gameObject.SetActive(false);
+		if (_warning != null)
+			_warning.gameObject.SetActive(false);
 		gameObject.SetActive(true);
 		// Locked characters keep whatever sprite the prefab has, drawn as a black silhouette, and
 		// never show a count.
