@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -98,7 +99,7 @@ public class XMLTag {
 			XmlNode xmlNode = nodeList[i];
 			// Skips text nodes and the xml declaration. Leaf text reaches _text through InnerText
 			// instead.
-			if (isValidNodeName(xmlNode.Name)) {
+			if (xmlNode.NodeType == XmlNodeType.Element && isValidNodeName(xmlNode.Name)) {
 				XMLTag tag = new XMLTag(xmlNode);
 				AddChild(tag);
 			}
@@ -204,7 +205,7 @@ public class XMLTag {
 
 	public float GetFloatAttribute(string attributeName, float defaultValue = 0.0f) {
 		if (_attributes.ContainsKey(attributeName)) {
-			return float.Parse(_attributes[attributeName]);
+			return float.Parse(_attributes[attributeName], CultureInfo.InvariantCulture);
 		}
 		return defaultValue;
 	}
@@ -236,9 +237,9 @@ public class XMLTag {
 			string vectorString = _attributes[attributeName];
 			string[] vectorStringParts = vectorString.Split(SEPARATOR);
 
-			float x = vectorStringParts.Length > 0 ? float.Parse(vectorStringParts[0]) : defaultValue.x;
-			float y = vectorStringParts.Length > 1 ? float.Parse(vectorStringParts[1]) : defaultValue.y;
-			float z = vectorStringParts.Length > 2 ? float.Parse(vectorStringParts[2]) : defaultValue.z;
+			float x = vectorStringParts.Length > 0 ? float.Parse(vectorStringParts[0], CultureInfo.InvariantCulture) : defaultValue.x;
+			float y = vectorStringParts.Length > 1 ? float.Parse(vectorStringParts[1], CultureInfo.InvariantCulture) : defaultValue.y;
+			float z = vectorStringParts.Length > 2 ? float.Parse(vectorStringParts[2], CultureInfo.InvariantCulture) : defaultValue.z;
 
 			return new Vector3(x, y, z);
 		}
@@ -250,10 +251,10 @@ public class XMLTag {
 			string vectorString = _attributes[attributeName];
 			string[] vectorStringParts = vectorString.Split(SEPARATOR);
 
-			float r = vectorStringParts.Length > 0 ? float.Parse(vectorStringParts[0]) : defaultValue.r;
-			float g = vectorStringParts.Length > 1 ? float.Parse(vectorStringParts[1]) : defaultValue.g;
-			float b = vectorStringParts.Length > 2 ? float.Parse(vectorStringParts[2]) : defaultValue.b;
-			float a = vectorStringParts.Length > 3 ? float.Parse(vectorStringParts[3]) : defaultValue.a;
+			float r = vectorStringParts.Length > 0 ? float.Parse(vectorStringParts[0], CultureInfo.InvariantCulture) : defaultValue.r;
+			float g = vectorStringParts.Length > 1 ? float.Parse(vectorStringParts[1], CultureInfo.InvariantCulture) : defaultValue.g;
+			float b = vectorStringParts.Length > 2 ? float.Parse(vectorStringParts[2], CultureInfo.InvariantCulture) : defaultValue.b;
+			float a = vectorStringParts.Length > 3 ? float.Parse(vectorStringParts[3], CultureInfo.InvariantCulture) : defaultValue.a;
 
 			return new Color(r, g, b, a);
 		}
@@ -269,7 +270,7 @@ public class XMLTag {
 	}
 
 	public void SetFloatAttribute(string attributeName, float value) {
-		_attributes[attributeName] = value.ToString();
+		_attributes[attributeName] = value.ToString(CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>
@@ -284,10 +285,10 @@ public class XMLTag {
 	}
 
 	public void SetVectorAttribute(string attributeName, Vector3 value) {
-		_attributes[attributeName] = value.x.ToString()+SEPARATOR+value.y.ToString()+SEPARATOR+value.z.ToString();
+		_attributes[attributeName] = value.x.ToString(CultureInfo.InvariantCulture)+SEPARATOR+value.y.ToString(CultureInfo.InvariantCulture)+SEPARATOR+value.z.ToString(CultureInfo.InvariantCulture);
 	}
 
 	public void SetColorAttribute(string attributeName, Color color) {
-		_attributes[attributeName] = color.r.ToString()+SEPARATOR+color.g.ToString()+SEPARATOR+color.b.ToString()+SEPARATOR+color.a.ToString();
+		_attributes[attributeName] = color.r.ToString(CultureInfo.InvariantCulture)+SEPARATOR+color.g.ToString(CultureInfo.InvariantCulture)+SEPARATOR+color.b.ToString(CultureInfo.InvariantCulture)+SEPARATOR+color.a.ToString(CultureInfo.InvariantCulture);
 	}
 }

@@ -82,6 +82,18 @@ namespace Game.Tests
             InventoryController.Instance.ReadCosts(bundled);
             Assert.Equal(7, InventoryController.Instance.GetItemCost(SkuItemType.Merge));
 
+            // A comment in the saved list is no entry, and the list is written back.
+            PlayerPrefs.SetString("MonetizationData", bundled.Replace("version=\"2\"", "version=\"5\"").Replace("<sku key=\"Merge\"", "<!-- spends --><sku key=\"Merge\""));
+            InventoryController.Instance.ReadCosts(bundled);
+            InventoryController.Instance.SaveFromItems();
+            Assert.Contains("<sku key=\"Merge\" costType=\"Coins\" cost=\"100\"", PlayerPrefs.GetString("MonetizationData"));
+
+            // A wave's speed reads the same on a device that writes 2,5.
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try { Assert.Equal(2.5f, new XMLReader("<wave speed=\"2.5\"/>").Children["wave"].GetFloatAttribute("speed")); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
         }
     }
 }
