@@ -43,7 +43,8 @@ public class ChestRewardScreen : MonoBehaviour
         _cube.UpdateCube(reward);
         // Set before saving so the restriction flag persists with the granted rewards.
         PlayerPrefs.SetInt("WORKBENCH_RESTRICTION_KEY", 1);
-        // Added on each Show, so calling Show twice registers the continue handler twice.
+        // Removed before it is added, so calling Show twice still registers the continue handler once.
+        _continueButton.onClick.RemoveListener(OnContinueButtonPressed);
         _continueButton.onClick.AddListener(OnContinueButtonPressed);
         SaveLoadManager.Save(true);
     }

@@ -156,7 +156,9 @@ namespace Characters
 			
 			_buyAllSlotsButtonGO.GetComponent<SkuButton>().RefreshData();
 			_buyAllSlotsButtonGO.GetComponent<SkuButton>().OnPurchaseCompleted = OnPurchaseOfSlotComplete;
+			_closeRentBuyPopup.onClick.RemoveListener(HideBuyRentPopup);
 			_closeRentBuyPopup.onClick.AddListener(HideBuyRentPopup);
+			_closeRevivePopup.onClick.RemoveListener(HideRevivePopup);
 			_closeRevivePopup.onClick.AddListener(HideRevivePopup);
 
 			// Rented heroes and unpurchased slot state do not carry over between visits.
