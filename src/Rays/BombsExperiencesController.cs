@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Rays {
@@ -117,7 +118,7 @@ namespace Rays {
 					customExperience.data = customExperienceString [1];
 				} else if (customExperience.isDelay) {
 					// If the delay does not parse, TryParse leaves delayTime at 0.
-					float.TryParse (customExperienceString [1], out customExperience.delayTime);
+					float.TryParse (customExperienceString [1], NumberStyles.Float, CultureInfo.InvariantCulture, out customExperience.delayTime);
 
 					if (customExperienceString.Length >= 3) {
 						customExperience.data = customExperienceString [2];
