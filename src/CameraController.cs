@@ -90,13 +90,13 @@ public class CameraController : MonoBehaviour
 		_cameraAnimator.SetBool("OnSpeedMode", value: true);
 		// The zoom target is relative to the current field of view, so two entries without an exit
 		// widen it by 10.
-		StartCoroutine(CameraZoom(_camera.fieldOfView + 5f));
+		StartCoroutine(CameraZoom(_camera.fieldOfView + SPEED_CAMERA_OFFSET));
 	}
 
 	public void ExitSpeedMode()
 	{
 		_cameraAnimator.SetBool("OnSpeedMode", value: false);
-		StartCoroutine(CameraZoom(_camera.fieldOfView - 5f));
+		StartCoroutine(CameraZoom(_camera.fieldOfView - SPEED_CAMERA_OFFSET));
 	}
 
 	public void EnterShakeMode()
@@ -117,7 +117,7 @@ public class CameraController : MonoBehaviour
 	{
 		while (_camera.fieldOfView != pZoom)
 		{
-			_camera.fieldOfView = Mathf.MoveTowards(_camera.fieldOfView, pZoom, Time.deltaTime * 30f);
+			_camera.fieldOfView = Mathf.MoveTowards(_camera.fieldOfView, pZoom, Time.deltaTime * CAMERA_ZOOM_SPEED);
 			yield return new WaitForSeconds(Time.deltaTime);
 		}
 	}

@@ -80,8 +80,8 @@ public class ChallengeManager : MonoBehaviour
 			return;
 		}
 
-		_activeChallenges = new BaseChallenge[3];
-		_completedChallenges = new bool[3];
+		_activeChallenges = new BaseChallenge[NUMBER_OF_CHALLENGES];
+		_completedChallenges = new bool[NUMBER_OF_CHALLENGES];
 
 		// Every possible challenge initializes before any slot is loaded, so whichever ones get
 		// picked are already set up.
@@ -413,7 +413,7 @@ public class ChallengeManager : MonoBehaviour
 			return diff;
 		});
 
-		_activeChallenges = new BaseChallenge[3];
+		_activeChallenges = new BaseChallenge[NUMBER_OF_CHALLENGES];
 		int slot = 0;
 		for(int i = 0; i < copyThenSort.Count; ++i )
 		{
@@ -423,7 +423,7 @@ public class ChallengeManager : MonoBehaviour
 				_activeChallenges[slot] = copyThenSort[i];
 				slot++;
 			}
-			if( slot == 3)
+			if( slot == NUMBER_OF_CHALLENGES)
 			{
 				break;
 			}
@@ -438,7 +438,7 @@ public class ChallengeManager : MonoBehaviour
 	bool CategoryContainedInActiveChallenges( BaseChallenge.ChallengeCategory pCategory )
 	{
 		bool contains = false;
-		for(int i=0; i < 3 && !contains; ++i )
+		for(int i=0; i < NUMBER_OF_CHALLENGES && !contains; ++i )
 		{
 			if( _activeChallenges[i] != null )
 			{
@@ -607,7 +607,7 @@ public class ChallengeManager : MonoBehaviour
 
 	void ResetCompletedFlags()
 	{
-		for(int i=0; i < 3; ++i)
+		for(int i=0; i < NUMBER_OF_CHALLENGES; ++i)
 		{
 			_completedChallenges[i] = false;
 		}

@@ -70,7 +70,7 @@ public class CoinCountdownLogic : PowerUpCountdownLogic
 	private void Start()
 	{
 		// Coin power lasts 5 s by default, the DEFAULT_COIN_BOMBS_TIME value.
-		_defaultPower = 5f;
+		_defaultPower = DEFAULT_COIN_BOMBS_TIME;
 		_baseBarSize = _barParent.localScale.x;
 		// This check runs in Start, so a duplicate has already run Awake and set its bar size
 		// before it is destroyed.

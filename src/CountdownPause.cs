@@ -36,7 +36,7 @@ public class CountdownPause : MonoBehaviour
 		_text.gameObject.SetActive(value: true);
 		// Reset so that the first frame shows "3" and plays the animation.
 		_secondsLastLogged = -1;
-		_timer.StartTiming(3f, timeOnce: true, eventToCall);
+		_timer.StartTiming(SECONDS_TO_COUNT, timeOnce: true, eventToCall);
 		// The hide callback is added after StartTiming, which already received eventToCall.
 		_timer.AddCallBack(EndedTimerEvent);
 	}

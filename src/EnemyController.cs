@@ -82,7 +82,7 @@ public class EnemyController : MonoBehaviour
 		while (currentProgress <= 1f)
 		{
 			currentTime += Time.deltaTime;
-			currentProgress = currentTime / 0.5f;
+			currentProgress = currentTime / TELEPORT_IN_TIME;
 			_teleportMaterialInstance.SetFloat("_Transparency", Mathf.Lerp(0f, 1f, currentProgress));
 			_teleportMaterialInstance.SetFloat("_Amount", Mathf.Lerp(0.7f, 0f, currentProgress));
 			yield return new WaitForSeconds(Time.deltaTime);
@@ -109,7 +109,7 @@ public class EnemyController : MonoBehaviour
 		while (currentProgress <= 1f)
 		{
 			currentTime += Time.deltaTime;
-			currentProgress = currentTime / 0.5f;
+			currentProgress = currentTime / TELEPORT_OUT_TIME;
 			_teleportMaterialInstance.SetFloat("_Transparency", Mathf.Lerp(1f, 0f, currentProgress));
 			_teleportMaterialInstance.SetFloat("_Amount", Mathf.Lerp(0f, 0.7f, currentProgress));
 			yield return new WaitForSeconds(Time.deltaTime);

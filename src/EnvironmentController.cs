@@ -314,7 +314,7 @@ public class EnvironmentController : MonoBehaviour
     /// </summary>
     public void OffsetToInitalState(int pHeadStart)
     {
-        int currentState = pHeadStart / METERS_TO_CHANGE_STATE % 4;
+        int currentState = pHeadStart / METERS_TO_CHANGE_STATE % NUMBER_OF_STATES;
 
         // Indices already match the EnvironmentState order, so 3 maps to Lava and 2 to Snow.
         SetInitialState(FromIntToEnvironmentState(currentState));
