@@ -132,7 +132,7 @@ public class CoinCountdownLogic : PowerUpCountdownLogic
 	private void UpdateVisuals()
 	{
 		Timer powerUpTimer = _powerUpTimer;
-		if ((bool)_fillImage && powerUpTimer != null)
+		if (_fillImage != null && powerUpTimer != null)
 		{
 			if (powerUpTimer.IsTiming)
 			{
@@ -153,7 +153,7 @@ public class CoinCountdownLogic : PowerUpCountdownLogic
 				_fillImage.fillAmount = 0f;
 			}
 		}
-		else if ((bool)_fillImage)
+		else if (_fillImage != null)
 		{
 			_fillImage.fillAmount = 0f;
 		}
