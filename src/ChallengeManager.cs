@@ -279,19 +279,19 @@ public class ChallengeManager : MonoBehaviour
 
 	void SaveAwaitingFlags()
 	{
-		int save1 = 0;
-		int save2 = 0;
+		int redeemValue = 0;
+		int refreshValue = 0;
 		if( _awaitingRedeem )
 		{
-			save1 = 1;
+			redeemValue = 1;
 		}
 		if( _awaitingRefresh )
 		{
-			save2 = 1;
+			refreshValue = 1;
 		}
 
-		PlayerPrefs.SetInt( AWAITING_REDEEM_KEY, save1 );
-		PlayerPrefs.SetInt( AWAITING_REFRESH_KEY, save2 );
+		PlayerPrefs.SetInt( AWAITING_REDEEM_KEY, redeemValue );
+		PlayerPrefs.SetInt( AWAITING_REFRESH_KEY, refreshValue );
 	}
 
 	void RefreshPostReward()

@@ -445,8 +445,8 @@ public class MissionLoader : MonoBehaviour {
         }
         else
         {
-            string text2 = LocalizationManager.Instance.GetTranslation("MACHINES_BUSY_NOT_REMAINING");
-            NotificationPopup.Instance.ShowOkPopUp(text2, NotificationImageType.None, true);
+            string text = LocalizationManager.Instance.GetTranslation("MACHINES_BUSY_NOT_REMAINING");
+            NotificationPopup.Instance.ShowOkPopUp(text, NotificationImageType.None, true);
         }
     }
 
@@ -506,8 +506,8 @@ public class MissionLoader : MonoBehaviour {
             }
             else
             {
-                string text2 = LocalizationManager.Instance.GetTranslation("MACHINES_BUSY_NOT_REMAINING");
-                NotificationPopup.Instance.ShowOkPopUp(text2, NotificationImageType.None, true);
+                string text = LocalizationManager.Instance.GetTranslation("MACHINES_BUSY_NOT_REMAINING");
+                NotificationPopup.Instance.ShowOkPopUp(text, NotificationImageType.None, true);
             }
         }
         else
