@@ -142,7 +142,7 @@ public class HitAreaScript : MonoBehaviour
         {
             _hasCharacter = value;
             // Relocate gives the cell the character (also when the run places or pushes it), so a blast here finds it;
-            // a cell that loses it, as at a boost, no longer does.
+            // a cell that loses it, as when the hero leaves or boosts, no longer does.
             if (value) hitAreaWithPlayer = this;
             else if (hitAreaWithPlayer == this) hitAreaWithPlayer = null;
         }
@@ -312,11 +312,7 @@ public class HitAreaScript : MonoBehaviour
 
     public void RemoveCharacter()
     {
-        _hasCharacter = false;
-        if (hitAreaWithPlayer == this)
-        {
-            hitAreaWithPlayer = null;
-        }
+        HasCharacter = false;
         _closeOneTimer.StartTiming(CLOSE_TIME, true);
     }
 
