@@ -629,6 +629,7 @@ public class MergeDiceLogic : MonoBehaviour
             _swipeHintAnimator.SetTrigger("Reset");
             _swipeHintAnimator.SetBool("AnimationPlaying", true);
 
+            coinsSoFar += BONUS_COINS;
             UpdateCoinQuantity();
 
             StartCoroutine(ThrowCoins(BONUS_COINS));
@@ -641,6 +642,7 @@ public class MergeDiceLogic : MonoBehaviour
             _swipeHintAnimator.SetTrigger("Reset");
             _swipeHintAnimator.SetBool("AnimationPlaying", true);
 
+            gemsSoFar += BONUS_GEMS;
             UpdateGemQuantity();
 
             StartCoroutine(ThrowGems(BONUS_GEMS));
@@ -670,10 +672,12 @@ public class MergeDiceLogic : MonoBehaviour
 
     private void UpdateCoinQuantity()
     {
+        _coinAmount.text = coinsSoFar.ToString();
     }
 
     private void UpdateGemQuantity()
     {
+        _gemAmount.text = gemsSoFar.ToString();
     }
 
     private void UpdateColorResult()
@@ -701,6 +705,8 @@ public class MergeDiceLogic : MonoBehaviour
 
     private void AwardPendingElements()
     {
+        InventoryController.Instance.UpdateInventory(coinsSoFar, InventoryItemType.Coins, "Merge bonus", "Merge", false);
+        InventoryController.Instance.UpdateInventory(gemsSoFar, InventoryItemType.Gems, "Merge bonus", "Merge", false);
         ExecuteMerge();
 
         // The flag is cleared only after the merge has been awarded and saved. Reversing the order

@@ -45,10 +45,17 @@ namespace Game.Tests
             Assert.Equal(0, Data.GetNumberOfCards("rc1"));
             Assert.Equal(1, Data.GetNumberOfCards("rc2"));
             Assert.Equal(1, PlayerPrefs.GetInt(MergeDiceLogic.PENDING_MERGE_KEY));
+            int gems = Data.GemsBalance;
 
+            // The die first lands on its coin face, then its gem face: each pays its bonus at the end and rolls again.
+            EngineLoop.Run(8f);
+            DiceElement die = Find("dice").GetComponent<DiceElement>();
+            die.LandedCallback(DiceElement.DiceSide.Up);
+            die.LandedCallback(DiceElement.DiceSide.Down);
             // The die is thrown until it shows a colour, then a rarity (its coin and gem faces throw again).
             for (int i = 0; i < 300 && PlayerPrefs.GetInt(MergeDiceLogic.PENDING_MERGE_KEY) == 1; i++) Tap("rollDiceButton");
             EngineLoop.Run(1f);
+            Assert.True(Data.CoinsBalance >= 40 && Data.GemsBalance >= gems + 2, Data.CoinsBalance + " coins, " + Data.GemsBalance + " gems");
             CharacterData result = CharactersDataSet.Instance.GetCharacter(Data.Workbenches[0].CurrentCharacter);
             Assert.Equal(CharacterType.Rare, result.characterType);
             Assert.Equal(CharacterColor.Red, result.colorType);
