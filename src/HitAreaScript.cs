@@ -1626,7 +1626,7 @@ public class HitAreaScript : MonoBehaviour
     {
         if (_visualController != null)
         {
-            _visualController.DisableMainObject();
+            _visualController.EnableMainObject();
         }
     }
 
