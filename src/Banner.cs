@@ -64,11 +64,11 @@ public class Banner : MonoBehaviour
         _currentTime = 0.0f;
         _timeToClose = pWaitTime;
 
-        // Fires Reset, then clears leftover Exit and Reset triggers, so a banner that is shown
+        // Clears leftover Exit and Reset triggers, then fires Reset, so a banner that is shown
         // again does not leave right away or reset twice.
-        _banner.SetTrigger(RESET_BANNER_TRIGGER);
         _banner.ResetTrigger(HIDE_BANNER_TRIGGER);
         _banner.ResetTrigger(RESET_BANNER_TRIGGER);
+        _banner.SetTrigger(RESET_BANNER_TRIGGER);
         _displaying = true;
 
         if(pCharacterData != null)
