@@ -36,10 +36,9 @@ public class KeyElement : PoolableObject
 	public override void ActivateElement()
 	{
 		// Landed is cleared on every activation so a reused key must fall again before it counts.
-		_keyAnimator.SetTrigger(FALL_TRIGGER);
-
 		_keyLanded = false;
 		gameObject.SetActive(true);
+		_keyAnimator.SetTrigger(FALL_TRIGGER);
 		base.ActivateElement();
 	}
 
